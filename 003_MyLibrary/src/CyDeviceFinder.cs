@@ -24,5 +24,11 @@ namespace MyLibrary
         x86,
         amd64,
         ia64,
+        Architecture_32Bit = x86,
+        Architecture_AMD64 = amd64,
+        Architecture_Intel64 = ia64,
+        Win32 = x86,
+        Win64 = amd64,
+        IA64 = ia64,
     }
 }

@@ -89,6 +89,32 @@ namespace MyLibrary
         }
 
         /// <summary>
+        /// The sequence file that the client asks the server to apply with RUN_MM_RUN_SEQ.
+        /// </summary>
+        public void SetSeqFileName(string strFileName)
+        {
+            unsafe
+            {
+                if (pShareMemoryEdustat == null) return;
+
+                int n = Math.Min(strFileName.Length, stShareMemoryEdustat.MAX_PATH - 1);
+                for (int i = 0; i < n; i++)
+                    pShareMemoryEdustat->SeqFileName[i] = strFileName[i];
+                pShareMemoryEdustat->SeqFileName[n] = '\0';
+            }
+        }
+
+        public string GetSeqFileName()
+        {
+            unsafe
+            {
+                if (pShareMemoryEdustat == null) return "";
+
+                return new string(pShareMemoryEdustat->SeqFileName);
+            }
+        }
+
+        /// <summary>
         /// Posts asynchronously, so the call returns before the client handles the message; nothing
         /// is posted until a client has opened the mapping and stored its handle.
         /// </summary>
@@ -160,6 +186,39 @@ namespace MyLibrary
         private static extern int PostMessage(IntPtr hwnd, int wMsg, int wParam, int lParam);
 
         unsafe stShareMemoryEdustat* pShareMemoryEdustat;
+    }
+
+    /// <summary>
+    /// The block shared by the server and the client windows.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public unsafe struct stShareMemoryEdustat
+    {
+        public const int MAX_PATH = 260;
+
+        public IntPtr pServerHandle;
+        public IntPtr pClientHandle;
+        public double Voltage;
+        public double Current;
+        public double AuxVoltage;
+        public double Temperature;
+        public fixed char SeqFileName[MAX_PATH];
+    }
+
+    /// <summary>
+    /// Window messages between Device Centre and the ED Manager.
+    /// </summary>
+    public enum ShareMemoryMessage
+    {
+        RUN_SI = ShareMemoryEdustat.MSG_ACTIVE_WINDOW,
+        RUN_MM_RUN_SEQ = ShareMemoryEdustat.MSG_APPLY_SEQUENCE,
+        RUN_MM_RUN_SEQ_COMPLETED = ShareMemoryEdustat.MSG_APPLIED_SEQUENCE
+    }
+
+    [Flags]
+    public enum FileMapProtection : uint
+    {
+        PageReadWrite = 0x04
     }
 
     /// <summary>
