@@ -6,6 +6,13 @@ here=$(cd "$(dirname "$0")" && pwd)
 export PATH="$here/stubs/bin:$PATH"
 export MONO_IOMAP=all
 
+# The simulated USB devices (stubs/CyUSB): a device list, one device of each kind unless one is named.
+export CYUSB_DEVICES="${CYUSB_DEVICES:-/tmp/devicecentre/devices.txt}"
+if [ ! -f "$CYUSB_DEVICES" ]; then
+    mkdir -p "$(dirname "$CYUSB_DEVICES")"
+    cp "$here/stubs/CyUSB/devices.txt" "$CYUSB_DEVICES"
+fi
+
 # The folders under CommonApplicationData (/usr/share under Mono) that the programs expect.
 data=/usr/share
 mkdir -p "$data/OBRITRA LAB/DEVICE CENTRE/INI" \

@@ -61,3 +61,53 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// Simulated devices for a test: a device list in a new folder, named by CYUSB_DEVICES.
+    /// </summary>
+    internal sealed class TestDevices : IDisposable
+    {
+        public const string ED2 = "0x2393;0x40;ED2A0001;ED2 Ver. 1.0.0.0;OBRITRA ED2;1";
+        public const string WC = "0x2393;0x140;WC0001;WCalib 1.0;OBRITRA WC;1";
+
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "devices-" + Guid.NewGuid().ToString("N"));
+
+        public TestDevices(params string[] devices)
+        {
+            Directory.CreateDirectory(Folder);
+            Environment.SetEnvironmentVariable("CYUSB_DEVICES", ListFile);
+            List(devices);
+        }
+
+        public string ListFile
+        {
+            get { return Path.Combine(Folder, "devices.txt"); }
+        }
+
+        public void List(params string[] devices)
+        {
+            File.WriteAllLines(ListFile, devices);
+        }
+
+        public void Bench(params string[] lines)
+        {
+            File.WriteAllLines(Path.Combine(Folder, "bench.ini"), lines);
+        }
+
+        /// <summary>
+        /// A memory of the device with this serial number.
+        /// </summary>
+        public byte[] Memory(string serial, string name)
+        {
+            return File.ReadAllBytes(Directory.GetDirectories(Folder, "*-" + serial)[0] + "/" + name);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("CYUSB_DEVICES", null);
+            Directory.Delete(Folder, true);
+        }
+    }
+}
