@@ -15,7 +15,8 @@ fi
 
 # The folders under CommonApplicationData (/usr/share under Mono) that the programs expect.
 data=/usr/share
-mkdir -p "$data/OBRITRA LAB/DEVICE CENTRE/INI" \
+dc="$data/OBRITRA LAB/DEVICE CENTRE"
+mkdir -p "$dc/INI" "$dc/Firmwares/ED/Backup" "$dc/Drivers" "$dc/Update" "$dc/Calibration/Report" \
          "$data/Zive Lab/Device Centre/SI/Sequence Data"
 
 exec mono "$here/bin/$1" "${@:2}"

@@ -436,7 +436,7 @@ namespace MyCyUSB
                     {
                         // In this branch Pause and Stop keep their current state, unlike every
                         // other branch.
-                        if (m_FileOpenStatus != FileOpenStatus.None)
+                        if (m_FileOpenStatus != FileOpenStatus.NotOpened)
                         {
                             toolStripButtonStart.Enabled = true;
                         }
@@ -488,7 +488,7 @@ namespace MyCyUSB
         /// </summary>
         private void timerStatus_Tick(object sender, EventArgs e)
         {
-            if (m_bWSConnected && m_FileOpenStatus != FileOpenStatus.None)
+            if (m_bWSConnected && m_FileOpenStatus != FileOpenStatus.NotOpened)
             {
                 for (int i = 0; i < treeViewCalibList.Nodes["Node0"].Nodes.Count; i++)
                 {
@@ -776,7 +776,7 @@ namespace MyCyUSB
             calibrationToolStripMenuItem.Checked = false;
             checkToolStripMenuItem.Checked = true;
             // The check list is rebuilt only when a file of some kind is open.
-            if (m_FileOpenStatus != FileOpenStatus.None)
+            if (m_FileOpenStatus != FileOpenStatus.NotOpened)
             {
                 UpdateCheckListV2();
             }            

@@ -6,7 +6,6 @@ using System.Media;
 using System.Windows.Forms;
 
 using MyLibrary;
-using MyCFunc;
 using MyCyUSB.Properties;
 
 using Microsoft.Office.Interop.Excel;

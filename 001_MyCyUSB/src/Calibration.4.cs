@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using MyCyUSB.WC;
 using MyLibrary;
 using MyCyUSB.Properties;
 
@@ -98,7 +97,7 @@ namespace MyCyUSB
             {
                 if (calibList.Nodes["Node0"].Nodes[ItemForIdx].Nodes.Contains(calibList.SelectedNode))
                 {
-                    CalibItemData1 itemData = calibList.SelectedNode.Tag as CalibItemData1;
+                    WCalibItemData itemData = calibList.SelectedNode.Tag as WCalibItemData;
                     ManualCalibForm mc = new ManualCalibForm();
                     mc.ItemData = itemData;
                     mc.ShowDialog();

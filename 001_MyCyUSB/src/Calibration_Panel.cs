@@ -118,15 +118,10 @@ namespace MyCyUSB
         /// Like the other Windows Forms timers, this ticks on the UI thread.
         /// </summary>
         private System.Windows.Forms.Timer timerCalibED;
-        enum CalibMode
-        {
-            Wincal,
-            Edustat
-        };
         /// <summary>
-        /// Edustat is the mode in effect until it is changed.
+        /// ED is the mode in effect until it is changed.
         /// </summary>
-        CalibMode m_CalibMode = CalibMode.Edustat;
+        CalibMode m_CalibMode = CalibMode.ED;
         ag34410 Dvm;
         WCalibServerIf wServerIf;
         /// <summary>
@@ -175,8 +170,8 @@ namespace MyCyUSB
         /// </summary>
         double m_dCheckBaseVal;
         double m_dCheckVal;
-        WCalibItemData m_ItemData = new WCalibItemData();
-        WCalibChannelData m_ChannelData = new WCalibChannelData();
+        WCalibItemData m_ItemData;
+        WCalibChannelData m_ChannelData;
         int m_nControlIdx = 0;
         bool m_bADCRead = false;
         bool m_bDVMRead = false;
@@ -210,15 +205,9 @@ namespace MyCyUSB
         //INI
         string m_strInIFile;
         /// <summary>
-        /// m_FileOpenStatus has no initializer, so it reads as Wincal, the zero member, until
+        /// m_FileOpenStatus has no initializer, so it reads as NotOpened, the zero member, until
         /// assigned.
         /// </summary>
-        enum FileOpenStatus
-        {
-            Wincal,
-            Edustat_ini,
-            Edustat_Chng_ini,
-        }
         FileOpenStatus m_FileOpenStatus;
 
         /// <summary>

@@ -144,9 +144,6 @@ namespace MyCyUSB
         public byte[] PktData;
     };
 
-    public enum eItemType
-    { Current, Voltage, AuxVoltage, AuxTemp };
-
     /// <summary>
     /// Explicit layout: chmode and cherror overlay the low bytes of channelStatus, so writing the
     /// uint rewrites both fields and writing either field changes the uint. This only holds if

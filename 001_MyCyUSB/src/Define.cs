@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using MyLibrary;
 
 namespace MyCyUSB
 {
@@ -473,37 +474,20 @@ namespace MyCyUSB
     [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct UnitCalibInfo
     {
-        //& e10에 저장되야함, unit : mA, mV
-        public Int16 In_MinLimit;
-        /// <summary>
-        /// Limits are signed but values are unsigned, so min and max are not the same type across
-        /// the pairs.
-        /// </summary>
-        public Int16 In_MaxLimit;
-        public UInt16 Out_MinLimit;
-        public UInt16 Out_MaxLimit;
-
-        public UInt16 In_MinValue;
-        public UInt16 In_MaxValue;
-        public UInt16 Out_MinValue;
-        public UInt16 Out_MaxValue;
-
         //& Calculated Calibration Value
-        //& e10에 저장되야함, unit : mA, mV
-        public double OutputOffset;
-        public double OutputGain;
-        public double InputOffset;
-        public double InputGain;
+        public double dOffset;
+        public double dGain;
     }
 
     /// <summary>
-    /// Pack = 1 with a fixed 10-entry array; marshalling needs exactly 10 elements.
+    /// Pack = 1 with a fixed array of one entry per filter; marshalling needs exactly 2 elements,
+    /// so that EDCalibInfo fits the 512 bytes that one EEPROM read brings.
     /// </summary>
     [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct UnitCalibInfoArr //for V/I Range (총 10개 Max)
+    public struct UnitCalibInfoArr //for V/I Range, one per filter
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
-        public UnitCalibInfo[] Range;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+        public UnitCalibInfo[] sUnitCalibInfoArr;
     }
 
     [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -547,12 +531,17 @@ namespace MyCyUSB
     }
 
     /// <summary>
-    /// The first six bytes match FoxPacketHeader, followed by a flag byte and fifteen info bytes,
-    /// for 22 bytes in total.
+    /// Five bytes of id, command, subcommand, data size and error, then six bytes that match
+    /// FoxPacketHeader, followed by a flag byte and fifteen info bytes, for 27 bytes in total.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct WCalibPacketHeader
     {
+        public byte id;
+        public byte cmd;
+        public byte scmd;
+        public byte dataisze;
+        public byte error;
         public byte PktIdentifier;
         public byte PackIndex;
         public byte Command_H;
@@ -585,4 +574,131 @@ namespace MyCyUSB
         public byte[] PktData;
     }
 
+
+    #region USB string descriptors of the FX2 instruments
+    [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct UsbDeviceQualifierDescriptor
+    {
+        public byte blength;
+        public byte bDescriptorType;
+        public ushort specver;
+        public byte dev_class;
+        public byte sub_class;
+        public byte protocol;
+        public byte max_packet;
+        public byte configs;
+        public byte reserved0;
+    }
+
+    /// <summary>
+    /// String descriptor 0: the language ID.
+    /// </summary>
+    [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct UsbStringDescriptor
+    {
+        public byte bLength;
+        public byte bDescriptorType;
+        public ushort cString;
+    }
+
+    [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct UsbManufacturerStringDescriptor
+    {
+        public byte bLength;
+        public byte bDescriptorType;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 18)]
+        public ushort[] cString;
+    }
+
+    [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct UsbProductStringDescriptor
+    {
+        public byte bLength;
+        public byte bDescriptorType;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 11)]
+        public ushort[] cString;
+    }
+
+    /// <summary>
+    /// The SP2 family's product string holds "name   Ver.version".
+    /// </summary>
+    [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct UsbProductStringDescriptorSP2
+    {
+        public byte bLength;
+        public byte bDescriptorType;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 24)]
+        public ushort[] cString;
+    }
+
+    [System.Serializable, StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct UsbSerialStringDescriptor
+    {
+        public byte bLength;
+        public byte bDescriptorType;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
+        public ushort[] cString;
+    }
+    #endregion
+
+    /// <summary>
+    /// Same six bytes as FoxPacketHeader.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct ZSharpPacketHeader
+    {
+        public byte PktIdentifier;
+        public byte PackIndex;
+        public byte Command_H;
+        public byte Command;
+        public byte BuffSize_Hs;
+        public byte BuffSize_Ls;
+    }
+
+    /// <summary>
+    /// Offset and gain of one range's input and output, as the calibration server keeps them.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct stWCalibIVFrameP4
+    {
+        public float InOffset;
+        public float InGain;
+        public float OutOffset;
+        public float OutGain;
+    }
+
+    /// <summary>
+    /// Messages to the calibration server's window; it answers with message 1045.
+    /// </summary>
+    public enum ServerUserMsg
+    {
+        WM_CLOSE = 0x0010,
+        WM_CONNECT = 0x0400 + 10,
+        WM_DISCONNECT = 0x0400 + 11,
+        WM_CALIBSTART = 0x0400 + 12,
+        WM_CALIBEND = 0x0400 + 13,
+        WM_CALIBDIGITALOUT = 0x0400 + 14,
+    }
+
+    public class FtpRequestState
+    {
+        public System.Net.FtpWebRequest request;
+        public System.Net.FtpWebResponse response;
+    }
+
+    public class Edustat_BackGroundWorkerArgument
+    {
+        public enum eArgType
+        {
+            APPLY_SEQUENCE
+        }
+
+        public eArgType ArgType;
+        public stSequenceData SequenceData;
+
+        public Edustat_BackGroundWorkerArgument(eArgType argType)
+        {
+            ArgType = argType;
+        }
+    }
 }

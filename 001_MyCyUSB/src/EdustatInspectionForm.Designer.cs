@@ -118,7 +118,7 @@ namespace MyCyUSB
             // 
             // imageListInspection
             // 
-            this.imageListInspection.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListInspection.ImageStream")));
+            for (int i = 0; i < 3; i++) this.imageListInspection.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the list's art
             this.imageListInspection.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListInspection.Images.SetKeyName(0, "Control_Panel.png");
             this.imageListInspection.Images.SetKeyName(1, "ItemG.png");

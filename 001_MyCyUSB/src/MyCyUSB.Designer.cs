@@ -612,8 +612,13 @@ namespace MyCyUSB
             this.treeViewDevList.ImageList = this.imageListDevList;
             this.treeViewDevList.ItemHeight = 28;
             this.treeViewDevList.Name = "treeViewDevList";
-            this.treeViewDevList.Nodes.AddRange(new System.Windows.Forms.TreeNode[] {
-            ((System.Windows.Forms.TreeNode)(resources.GetObject("treeViewDevList.Nodes")))});
+            this.treeViewDevList.Nodes.Add("tvRoot", "Device Centre", 0, 0);
+            this.treeViewDevList.Nodes["tvRoot"].Nodes.Add("tvDevsIM", "Impedance Meters");
+            this.treeViewDevList.Nodes["tvRoot"].Nodes.Add("tvDevsPot", "Potentiostats");
+            this.treeViewDevList.Nodes["tvRoot"].Nodes.Add("tvDevsFCM", "Fuel Cell Monitors");
+            this.treeViewDevList.Nodes["tvRoot"].Nodes.Add("tvDevsOthers", "Others");
+            this.treeViewDevList.Nodes["tvRoot"].Nodes.Add("tvDevsUndefine", "Undefined Devices");
+            this.treeViewDevList.Nodes["tvRoot"].Nodes.Add("tvDevsOld", "Old Devices");
             this.treeViewDevList.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeViewDevList_NodeMouseDoubleClick);
             this.treeViewDevList.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.treeViewDevList_AfterCheck);
             this.treeViewDevList.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeViewDevList_AfterSelect);
@@ -621,7 +626,7 @@ namespace MyCyUSB
             // 
             // imageListDevList
             // 
-            this.imageListDevList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListDevList.ImageStream")));
+            for (int i = 0; i < 24; i++) this.imageListDevList.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the list's art
             this.imageListDevList.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListDevList.Images.SetKeyName(0, "mycomputer.png");
             this.imageListDevList.Images.SetKeyName(1, "Z#(22).ico");

@@ -1611,7 +1611,7 @@ namespace MyCyUSB
                             ps.UsbDscr.usbdscr_sp2.SerialstringDescriptor.cString[i] = ch[i];
                         }
                         ps.UsbDscr.usbdscr_sp2.deviceDescriptor.idProduct = configurationForm.ProductID;
-                        String strText = ProductNames[configurationForm.ProductIndex] + "   Ver." + configurationForm.ProductVersion;
+                        String strText = ProductNames[configurationForm.ProductIndex] + "   Ver." + configurationForm.ProductVer;
                         for (int i = 0; i < strText.Length; i++)
                         {
                             ps.UsbDscr.usbdscr_sp2.ProductstringDescriptor.cString[i] = strText[i];

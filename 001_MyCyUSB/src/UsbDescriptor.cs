@@ -1,3 +1,5 @@
+using MyLibrary;
+
 namespace MyCyUSB
 {
     /// <summary>

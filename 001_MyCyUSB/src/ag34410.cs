@@ -43,7 +43,7 @@ namespace MyCyUSB
             }
             catch (System.DllNotFoundException)
             {
-                MessageBox.Show(new MyCyUSB.Properties.Settings().strNotFoundVisaLib, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(new Properties.Settings().strNotFoundVisaLib, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return null;
             }
             return strDevices;

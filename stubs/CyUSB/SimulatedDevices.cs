@@ -235,7 +235,7 @@ namespace CyUSB
                 return new SimulatedED2(folder);
             if (dev.VendorID == 0x2393 && dev.ProductID == 0x140)
                 return new SimulatedWCBox(folder);
-            return new SimulatedFX2(folder);
+            return new SimulatedFX2(folder, dev.ProductID);
         }
 
         /// <summary>
