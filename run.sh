@@ -19,4 +19,7 @@ dc="$data/OBRITRA LAB/DEVICE CENTRE"
 mkdir -p "$dc/INI" "$dc/Firmwares/ED/Backup" "$dc/Drivers" "$dc/Update" "$dc/Calibration/Report" \
          "$data/Zive Lab/Device Centre/SI/Sequence Data"
 
+# The startup list in Mono's registry (Tools -> Option sets the program's entry there).
+mkdir -p /etc/mono/registry/LocalMachine/software/microsoft/windows/currentversion/run
+
 exec mono "$here/bin/$1" "${@:2}"

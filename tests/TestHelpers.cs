@@ -111,3 +111,114 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// Device Centre's main window as Program starts it, on simulated devices, with its INI file
+    /// made anew.
+    /// </summary>
+    internal sealed class DeviceCentre : IDisposable
+    {
+        public static readonly string INIFile = MyCyUSB.WCalibINIData.INIFile.Replace('\\', '/');
+        public readonly TestDevices Devices;
+        public readonly MyCyUSB.MyCyUSB Form;
+
+        public DeviceCentre(bool showWarning, params string[] devices)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(INIFile));
+            Directory.CreateDirectory("/etc/mono/registry/LocalMachine/software/microsoft/windows/currentversion/run");
+            File.WriteAllText(INIFile, "[DeviceCentre]\nShowWarning=" + (showWarning ? 1 : 0) + "\n");
+            Devices = new TestDevices(devices);
+            Form = new MyCyUSB.MyCyUSB();
+        }
+
+        public void Show()
+        {
+            Form.Show();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// A private member of the window, as its handlers see it.
+        /// </summary>
+        public T Get<T>(string name)
+        {
+            return (T)typeof(MyCyUSB.MyCyUSB).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Form);
+        }
+
+        public void Set(string name, object value)
+        {
+            typeof(MyCyUSB.MyCyUSB).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Form, value);
+        }
+
+        public void Click(string menuItem)
+        {
+            Get<ToolStripItem>(menuItem).PerformClick();
+            Application.DoEvents();
+        }
+
+        public TreeNode Group(string name)
+        {
+            return Get<TreeView>("treeViewDevList").Nodes["tvRoot"].Nodes[name];
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+            Devices.Dispose();
+        }
+    }
+
+    internal static class Dialogs
+    {
+        /// <summary>
+        /// Answers the next dialog that matches when it opens (a modal dialog runs its own message
+        /// loop, so the answer comes from a timer).
+        /// </summary>
+        public static void Answer(Func<Form, bool> match, Action<Form> answer)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form.Visible && match(form))
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+                        answer(form);
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        public static void Answer<T>(Action<T> answer) where T : Form
+        {
+            Answer(f => f is T, f => answer((T)f));
+        }
+
+        /// <summary>
+        /// Closes the next message box with the result given, handing on its text.
+        /// </summary>
+        public static void AnswerMessage(DialogResult result, Action<string> seen = null)
+        {
+            Answer(f => f.GetType().Name == "MessageBoxForm", f =>
+            {
+                if (seen != null)
+                    seen((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f));
+                f.DialogResult = result;
+            });
+        }
+
+        public static string Texts(Control control)
+        {
+            string text = control.Text;
+            foreach (Control child in control.Controls)
+                text += "\n" + Texts(child);
+            return text;
+        }
+    }
+}
