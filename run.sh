@@ -21,5 +21,10 @@ mkdir -p "$dc/INI" "$dc/Firmwares/ED/Backup" "$dc/Drivers" "$dc/Update" "$dc/Cal
 
 # The startup list in Mono's registry (Tools -> Option sets the program's entry there).
 mkdir -p /etc/mono/registry/LocalMachine/software/microsoft/windows/currentversion/run
+# Where Z100 Navigator is installed, as its installer records it: the stand-in in stubs/bin.
+z100=/etc/mono/registry/LocalMachine/software/obritra\ lab/z100\ navigator
+mkdir -p "$z100/1.0"
+echo '<values><value name="LastVersion" type="string">1.0</value></values>' > "$z100/values.xml"
+echo "<values><value name=\"InstallDir\" type=\"string\">$here/stubs/bin/</value></values>" > "$z100/1.0/values.xml"
 
 exec mono "$here/bin/$1" "${@:2}"

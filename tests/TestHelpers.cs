@@ -101,7 +101,12 @@ namespace Tests
         /// </summary>
         public byte[] Memory(string serial, string name)
         {
-            return File.ReadAllBytes(Directory.GetDirectories(Folder, "*-" + serial)[0] + "/" + name);
+            return File.ReadAllBytes(MemoryPath(serial, name));
+        }
+
+        public string MemoryPath(string serial, string name)
+        {
+            return Directory.GetDirectories(Folder, "*-" + serial)[0] + "/" + name;
         }
 
         public void Dispose()
@@ -158,6 +163,29 @@ namespace Tests
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// Runs a handler of the window as its menu or event would.
+        /// </summary>
+        public void Handle(string handler, EventArgs e = null)
+        {
+            typeof(MyCyUSB.MyCyUSB).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(Form, new object[] { null, e ?? EventArgs.Empty });
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Selects the first device of a group, as a click on it does.
+        /// </summary>
+        public void Select(string group)
+        {
+            Get<TreeView>("treeViewDevList").SelectedNode = Group(group).Nodes[0];
+        }
+
+        public string Status
+        {
+            get { return Get<ToolStripItem>("tsslabelStatus").Text; }
+        }
+
         public TreeNode Group(string name)
         {
             return Get<TreeView>("treeViewDevList").Nodes["tvRoot"].Nodes[name];
@@ -210,6 +238,26 @@ namespace Tests
                 if (seen != null)
                     seen((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f));
                 f.DialogResult = result;
+            });
+        }
+
+        /// <summary>
+        /// Picks the file in the next file dialog (open or save) and presses its button.
+        /// </summary>
+        public static void AnswerFile(string path)
+        {
+            Answer(f => f.GetType().FullName.Contains("CommonDialog+DialogForm"), f =>
+            {
+                foreach (Control c in f.Controls)
+                {
+                    if (c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
+                        c.Text = path;
+                }
+                foreach (Control c in f.Controls)
+                {
+                    if (c is Button && (c.Text == "Open" || c.Text == "Save"))
+                        ((Button)c).PerformClick();
+                }
             });
         }
 

@@ -387,6 +387,7 @@ namespace MyCyUSB
             // 
             resources.ApplyResources(this.showMemoryToolStripMenuItem, "showMemoryToolStripMenuItem");
             this.showMemoryToolStripMenuItem.Name = "showMemoryToolStripMenuItem";
+            this.showMemoryToolStripMenuItem.Click += new System.EventHandler(this.showMemoryToolStripMenuItem_Click);
             // 
             // updateED2FileToolStripMenuItem
             // 
