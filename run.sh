@@ -5,6 +5,9 @@ set -e
 here=$(cd "$(dirname "$0")" && pwd)
 export PATH="$here/stubs/bin:$PATH"
 export MONO_IOMAP=all
+# Device Centre starts SI.exe as "<its folder>\SI.exe": the backslash hides the folder from Mono's
+# assembly search, so the programs' folder is named here.
+export MONO_PATH="$here/bin"
 
 # The simulated USB devices (stubs/CyUSB): a device list, one device of each kind unless one is named.
 export CYUSB_DEVICES="${CYUSB_DEVICES:-/tmp/devicecentre/devices.txt}"

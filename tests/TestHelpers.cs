@@ -27,11 +27,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Pumps the window messages until the condition holds or ten seconds pass.
+        /// Pumps the window messages until the condition holds or the seconds pass.
         /// </summary>
-        public static bool WaitFor(Func<bool> condition)
+        public static bool WaitFor(Func<bool> condition, int seconds = 10)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            for (int i = 0; i < seconds * 20 && !condition(); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(50);

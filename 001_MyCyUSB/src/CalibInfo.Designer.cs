@@ -312,6 +312,7 @@ namespace MyCyUSB
 			this.tabControl.SelectedIndex = 0;
 			this.tabControl.Size = new System.Drawing.Size(481, 213);
 			this.tabControl.TabIndex = 6;
+			this.tabControl.SelectedIndexChanged += new System.EventHandler(this.tabControl_SelectedIndexChanged);
 			// 
 			// CalibInfo
 			// 

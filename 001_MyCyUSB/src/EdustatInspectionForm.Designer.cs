@@ -118,7 +118,7 @@ namespace MyCyUSB
             // 
             // imageListInspection
             // 
-            for (int i = 0; i < 3; i++) this.imageListInspection.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the list's art
+            for (int i = 0; i < 4; i++) this.imageListInspection.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the list's art
             this.imageListInspection.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListInspection.Images.SetKeyName(0, "Control_Panel.png");
             this.imageListInspection.Images.SetKeyName(1, "ItemG.png");

@@ -38,6 +38,10 @@ namespace MyCyUSB
             {
                 EEPRomTest();
             }
+            if (treeViewInspection.Nodes["InspectionList"].Nodes["USBLBTest"].Checked)
+            {
+                backgroundWorkerInspection.RunWorkerAsync();
+            }
         }
         
         /// <summary>
