@@ -270,3 +270,65 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// Private members of a window, as its handlers see them.
+    /// </summary>
+    internal static class Reflect
+    {
+        private const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+
+        public static T Get<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, Flags).GetValue(target);
+        }
+
+        public static void Handle(object target, string handler, EventArgs e = null)
+        {
+            target.GetType().GetMethod(handler, Flags).Invoke(target, new object[] { null, e ?? EventArgs.Empty });
+            Application.DoEvents();
+        }
+    }
+
+    /// <summary>
+    /// The calibration window as Device Centre opens it, with the INI file and the calibration
+    /// folder made anew.
+    /// </summary>
+    internal sealed class CalibrationWindow : IDisposable
+    {
+        public static readonly string Folder = DeviceCentre.INIFile.Replace("/INI/DEVICE CENTRE.INI", "/Calibration");
+        public readonly MyCyUSB.Calibration Form;
+
+        public CalibrationWindow(string ini, Func<MyCyUSB.Calibration> create = null, bool emptyFolder = true)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(DeviceCentre.INIFile));
+            if (emptyFolder && Directory.Exists(Folder))
+                Directory.Delete(Folder, true);
+            Directory.CreateDirectory(Folder + "/Report");
+            File.WriteAllText(DeviceCentre.INIFile, ini);
+            Form = create == null ? new MyCyUSB.Calibration() : create();
+        }
+
+        public T Get<T>(string name)
+        {
+            return Reflect.Get<T>(Form, name);
+        }
+
+        public void Handle(string handler, EventArgs e = null)
+        {
+            Reflect.Handle(Form, handler, e);
+        }
+
+        public TreeNode Root
+        {
+            get { return Get<TreeView>("treeViewCalibList").Nodes["Node0"]; }
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+        }
+    }
+}
