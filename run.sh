@@ -3,7 +3,8 @@
 # Needs a display (DISPLAY, e.g. Xvfb :99) for the windowed programs, and the build in bin/.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
-export PATH="$here/stubs/bin:$PATH"
+# The stand-in programs: stubs/bin, and the calibration server built into bin/ (WPciServer.exe).
+export PATH="$here/stubs/bin:$here/bin:$PATH"
 export MONO_IOMAP=all
 # Device Centre starts SI.exe as "<its folder>\SI.exe": the backslash hides the folder from Mono's
 # assembly search, so the programs' folder is named here.
@@ -21,6 +22,14 @@ data=/usr/share
 dc="$data/OBRITRA LAB/DEVICE CENTRE"
 mkdir -p "$dc/INI" "$dc/Firmwares/ED/Backup" "$dc/Drivers" "$dc/Update" "$dc/Calibration/Report" \
          "$data/Zive Lab/Device Centre/SI/Sequence Data"
+cp -n "$here/001_MyCyUSB/Report/Report-Basic.xlsx" "$dc/Calibration/Report/" 2>/dev/null || true
+# The driver installer and the driver store stand-ins, where the program looks for them.
+for arch in x86 amd64 ia64; do
+    mkdir -p "$dc/Drivers/installer/EngMui/$arch"
+    cp "$here/stubs/bin/dpinst.exe" "$dc/Drivers/installer/EngMui/$arch/"
+    cp "$here/stubs/difxapi/obj/DIFxAPI.dll" "$dc/Drivers/installer/$arch/"
+done
+mkdir -p "$dc/Drivers/ziveusb/driver" "$dc/Drivers/xenopci/io"
 
 # The startup list in Mono's registry (Tools -> Option sets the program's entry there).
 mkdir -p /etc/mono/registry/LocalMachine/software/microsoft/windows/currentversion/run

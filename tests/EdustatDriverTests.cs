@@ -49,7 +49,7 @@ namespace Tests
                 EdustatDriver.stNormalData data = new EdustatDriver.stNormalData();
 
                 Assert.Equal(0u, driver.NORMAL_GetData(ref data));
-                Assert.Equal(new[] { 3.0, 0.004, 0.25, 24.5 }, new[] { data.dVoltage, data.dCurrent, data.dAuxVoltage, data.dTemperature });
+                Assert.Equal(new[] { 3.0, -0.004, 0.25, 24.5 }, new[] { data.dVoltage, data.dCurrent, data.dAuxVoltage, data.dTemperature });
             }
         }
 

@@ -190,7 +190,7 @@ namespace Tests
                 ShareMemoryEdustat client = new ShareMemoryEdustat(manager.Handle, false, "SI");
                 stShareMemoryEdustat readings = new stShareMemoryEdustat();
                 Assert.True(TestPaths.WaitFor(() => { client.GetNormalData(ref readings); return readings.Voltage == 0.75; }));
-                Assert.Equal(new[] { 0.001, 0.5, 24 }, new[] { readings.Current, readings.AuxVoltage, readings.Temperature });
+                Assert.Equal(new[] { -0.001, 0.5, 24 }, new[] { readings.Current, readings.AuxVoltage, readings.Temperature });
 
                 FileSequence sequence = new FileSequence(file);
                 sequence.Items.Add(new Task_Constant { ItemIndex = 0, Voltage = "1V", Current = "2mA", Reference = "Zero", Value = 0.5 });

@@ -76,6 +76,7 @@ namespace Tests
 
         public TestDevices(params string[] devices)
         {
+            Dialogs.Clear();
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("CYUSB_DEVICES", ListFile);
             List(devices);
@@ -200,6 +201,18 @@ namespace Tests
 
     internal static class Dialogs
     {
+        private static readonly List<System.Windows.Forms.Timer> s_Pending = new List<System.Windows.Forms.Timer>();
+
+        /// <summary>
+        /// Forgets the answers that no dialog took, so that they answer nothing in a later test.
+        /// </summary>
+        public static void Clear()
+        {
+            foreach (System.Windows.Forms.Timer timer in s_Pending)
+                timer.Dispose();
+            s_Pending.Clear();
+        }
+
         /// <summary>
         /// Answers the next dialog that matches when it opens (a modal dialog runs its own message
         /// loop, so the answer comes from a timer).
@@ -207,6 +220,7 @@ namespace Tests
         public static void Answer(Func<Form, bool> match, Action<Form> answer)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            s_Pending.Add(timer);
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms)
@@ -236,7 +250,7 @@ namespace Tests
             Answer(f => f.GetType().Name == "MessageBoxForm", f =>
             {
                 if (seen != null)
-                    seen((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f));
+                    seen(MessageText(f));
                 f.DialogResult = result;
             });
         }
@@ -259,6 +273,19 @@ namespace Tests
                         ((Button)c).PerformClick();
                 }
             });
+        }
+
+        /// <summary>
+        /// Closes the next message box whose text holds the words, with the result given.
+        /// </summary>
+        public static void AnswerMessage(string words, DialogResult result)
+        {
+            Answer(f => f.GetType().Name == "MessageBoxForm" && MessageText(f).Contains(words), f => f.DialogResult = result);
+        }
+
+        private static string MessageText(Form box)
+        {
+            return (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
         }
 
         public static string Texts(Control control)
@@ -303,6 +330,8 @@ namespace Tests
 
         public CalibrationWindow(string ini, Func<MyCyUSB.Calibration> create = null, bool emptyFolder = true)
         {
+            if (create == null)
+                Dialogs.Clear();
             Directory.CreateDirectory(Path.GetDirectoryName(DeviceCentre.INIFile));
             if (emptyFolder && Directory.Exists(Folder))
                 Directory.Delete(Folder, true);

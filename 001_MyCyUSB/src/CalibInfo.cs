@@ -28,7 +28,7 @@ namespace MyCyUSB
 		private bool m_bAuxVoltage;
 		private bool m_bAuxTemperature;
         private double[] m_dControlratio = new double[] { -0.9, -0.3, 0.3, 0.9 };
-        private double[] m_dInspectratio = new double[] { -1.00, -0.9, -0.3, 0.3, 0.9 };
+        private double[] m_dInspectratio = new double[] { -1.00, -0.9, -0.3, 0.3, 0.9, 1.00 };
         private string m_strMemo;
 		private int m_nOldCurrCh;
 		private int m_nCopyCh;
@@ -496,6 +496,8 @@ namespace MyCyUSB
 					citemdata.OutputMaxValue = (dgv.Rows[j].Cells[2].Tag as CalibItem).ItemDoubleValue;
 					citemdata.Offset = (dgv.Rows[j].Cells[3].Tag as CalibItem).ItemDoubleValue;
 					citemdata.InspectInfo.TargetSpec = (dgv.Rows[j].Cells[4].Tag as CalibItem).ItemDoubleValue;
+					citemdata.GenDigitControlValues(m_CalibData.CalibPoint, m_dControlratio);
+					citemdata.GenInspectControlValue(m_CalibData.InspectPoint, m_dInspectratio);
 					j++;
 				}
 
@@ -508,6 +510,8 @@ namespace MyCyUSB
 					citemdata.OutputMaxValue = (dgv.Rows[j].Cells[2].Tag as CalibItem).ItemDoubleValue;
 					citemdata.Offset = (dgv.Rows[j].Cells[3].Tag as CalibItem).ItemDoubleValue;
 					citemdata.InspectInfo.TargetSpec = (dgv.Rows[j].Cells[4].Tag as CalibItem).ItemDoubleValue;
+					citemdata.GenDigitControlValues(m_CalibData.CalibPoint, m_dControlratio);
+					citemdata.GenInspectControlValue(m_CalibData.InspectPoint, m_dInspectratio);
 					j++;
 				}
 
@@ -517,6 +521,8 @@ namespace MyCyUSB
 					citemdata.InputMinValue = (dgv.Rows[j].Cells[1].Tag as CalibItem).ItemDoubleValue;
 					citemdata.InputMaxValue = (dgv.Rows[j].Cells[2].Tag as CalibItem).ItemDoubleValue;
 					citemdata.InspectInfo.TargetSpec = (dgv.Rows[j].Cells[4].Tag as CalibItem).ItemDoubleValue;
+					citemdata.GenDigitControlValues(m_CalibData.CalibPoint, m_dControlratio);
+					citemdata.GenInspectControlValue(m_CalibData.InspectPoint, m_dInspectratio);
 					j++;
 				}
 

@@ -456,11 +456,13 @@ namespace MyCyUSB
             // pciioinstallToolStripMenuItem
             // 
             this.pciioinstallToolStripMenuItem.Name = "pciioinstallToolStripMenuItem";
+            this.pciioinstallToolStripMenuItem.Click += new System.EventHandler(this.pciioinstallToolStripMenuItem_Click);
             resources.ApplyResources(this.pciioinstallToolStripMenuItem, "pciioinstallToolStripMenuItem");
             // 
             // pciiouninstallToolStripMenuItem
             // 
             this.pciiouninstallToolStripMenuItem.Name = "pciiouninstallToolStripMenuItem";
+            this.pciiouninstallToolStripMenuItem.Click += new System.EventHandler(this.pciiouninstallToolStripMenuItem_Click);
             resources.ApplyResources(this.pciiouninstallToolStripMenuItem, "pciiouninstallToolStripMenuItem");
             // 
             // pCICPUToolStripMenuItem

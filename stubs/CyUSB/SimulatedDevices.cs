@@ -97,6 +97,29 @@ namespace CyUSB
             return values;
         }
 
+        /// <summary>
+        /// Other processes (the meter, the calibration server) write the same file: a lock file
+        /// made with CreateNew keeps their changes from overwriting each other. One left behind
+        /// by a process that died is taken over after two seconds.
+        /// </summary>
+        private IDisposable CrossProcessLock()
+        {
+            string path = m_strPath + ".lock";
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return new FileStream(path, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose);
+                }
+                catch (IOException)
+                {
+                    if (i == 2000)
+                        File.Delete(path);
+                    System.Threading.Thread.Sleep(1);
+                }
+            }
+        }
+
         public double Get(string key, double defaultValue)
         {
             lock (s_Lock)
@@ -109,6 +132,7 @@ namespace CyUSB
         public void Set(string key, double value)
         {
             lock (s_Lock)
+            using (CrossProcessLock())
             {
                 Dictionary<string, string> values = Load();
                 values[key] = value.ToString("R", CultureInfo.InvariantCulture);

@@ -102,8 +102,9 @@ namespace Microsoft.Office.Interop.Excel
 
         internal void Save()
         {
-            using (FileStream fs = new FileStream(m_strFileName, FileMode.Create, FileAccess.Write))
-                m_Book.SaveAs(fs);
+            MemoryStream ms = new MemoryStream();
+            m_Book.SaveAs(ms);
+            File.WriteAllBytes(m_strFileName, ms.ToArray());
         }
     }
 
@@ -205,6 +206,8 @@ namespace Microsoft.Office.Interop.Excel
                 IXLCell cell = m_Sheet.Cell(Convert.ToInt32(RowIndex), Convert.ToInt32(ColumnIndex));
                 if (value is string)
                     cell.Value = (string)value;
+                else if (value is IConvertible && (double.IsNaN(Convert.ToDouble(value)) || double.IsInfinity(Convert.ToDouble(value))))
+                    cell.Value = XLError.NumberInvalid;
                 else if (value is IConvertible)
                     cell.Value = Convert.ToDouble(value);
                 else

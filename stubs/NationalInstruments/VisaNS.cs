@@ -2,7 +2,7 @@
 // it: a simulated Agilent 34410A multimeter. The instruments are the lines
 // "VISA;<resource name>;<*IDN? answer>" of the device list named by CYUSB_DEVICES; the meter
 // measures the bench that the simulated devices share (voltage, current) through its own
-// error meter.gain and meter.offset.
+// error meter.gain and meter.offset; the WC box brings voltages to it with reversed poles.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -102,7 +102,9 @@ namespace NationalInstruments.VisaNS
                 return m_strIdentity + "\n";
             if (c == ":MEAS:VOLT:DC?" || c == ":MEAS:CURR:DC?")
             {
-                double value = SimulatedBench.Through("meter", SimulatedBench.Get(c == ":MEAS:VOLT:DC?" ? "voltage" : "current", 0));
+                // The WC box brings a voltage to the meter with its poles reversed.
+                double value = c == ":MEAS:VOLT:DC?" ? -SimulatedBench.Get("voltage", 0) : SimulatedBench.Get("current", 0);
+                value = SimulatedBench.Through("meter", value);
                 return value.ToString("+0.000000000E+00;-0.000000000E+00", CultureInfo.InvariantCulture) + "\n";
             }
             throw new VisaException("Query unanswered: " + command);

@@ -210,13 +210,25 @@ static struct
 {
     int fd;
     void *lib;
+    char name[256];
 } handles[MAX_HANDLES];
 
 static struct
 {
     void *addr;
     size_t size;
+    intptr_t handle;
 } views[MAX_HANDLES];
+
+/* A mapping that this process opened already: the callers never close their handles, so the
+ * same object is handed out again instead of a new descriptor each time. */
+static intptr_t open_handle(const void *name)
+{
+    for (int i = 0; name && i < MAX_HANDLES; i++)
+        if (handles[i].fd > 0 && strcmp(handles[i].name, (const char *)name) == 0)
+            return i + 1;
+    return 0;
+}
 
 static intptr_t new_handle(int fd, void *lib)
 {
@@ -242,6 +254,12 @@ static int shm_fd(const void *name, int create, size_t size)
     fd = shm_open(shm, O_RDWR | (create ? O_CREAT : 0), 0666);
     if (fd < 0)
         return -1;
+    if (!create && flock(fd, LOCK_EX | LOCK_NB) == 0)
+    {
+        /* No process holds the object any more: on Windows it would be gone. */
+        close(fd);
+        return -1;
+    }
     if (create)
     {
         struct stat st;
@@ -257,17 +275,28 @@ static int shm_fd(const void *name, int create, size_t size)
     return fd;
 }
 
+static void *named_handle(int fd, const void *name)
+{
+    intptr_t h;
+    if (fd < 0)
+        return NULL;
+    h = new_handle(fd, NULL);
+    if (h)
+        text(name, handles[h - 1].name, sizeof handles[h - 1].name);
+    return (void *)h;
+}
+
 void *CreateFileMapping(void *file, void *attributes, unsigned protect, int size_high, int size_low, const void *name)
 {
     size_t size = ((size_t)(unsigned)size_high << 32) | (unsigned)size_low;
-    int fd = shm_fd(name, 1, size);
-    return fd < 0 ? NULL : (void *)new_handle(fd, NULL);
+    intptr_t h = open_handle(name);
+    return h ? (void *)h : named_handle(shm_fd(name, 1, size), name);
 }
 
 void *OpenFileMapping(unsigned access, int inherit, const void *name)
 {
-    int fd = shm_fd(name, 0, 0);
-    return fd < 0 ? NULL : (void *)new_handle(fd, NULL);
+    intptr_t h = open_handle(name);
+    return h ? (void *)h : named_handle(shm_fd(name, 0, 0), name);
 }
 
 void *MapViewOfFile(void *mapping, unsigned access, unsigned offset_high, unsigned offset_low, size_t bytes)
@@ -281,6 +310,9 @@ void *MapViewOfFile(void *mapping, unsigned access, unsigned offset_high, unsign
     fstat(handles[h - 1].fd, &st);
     if (bytes == 0)
         bytes = st.st_size - offset;
+    for (int i = 0; offset == 0 && i < MAX_HANDLES; i++)
+        if (views[i].addr != NULL && views[i].handle == h && views[i].size == bytes)
+            return views[i].addr;
     /* Below 2 GiB: callers keep the address in an int. */
     addr = mmap(NULL, bytes, PROT_READ | PROT_WRITE, MAP_SHARED | MAP_32BIT, handles[h - 1].fd, offset);
     if (addr == MAP_FAILED)
@@ -290,6 +322,7 @@ void *MapViewOfFile(void *mapping, unsigned access, unsigned offset_high, unsign
         {
             views[i].addr = addr;
             views[i].size = bytes;
+            views[i].handle = h;
             break;
         }
     return addr;
