@@ -39,4 +39,14 @@ mkdir -p "$z100/1.0"
 echo '<values><value name="LastVersion" type="string">1.0</value></values>' > "$z100/values.xml"
 echo "<values><value name=\"InstallDir\" type=\"string\">$here/stubs/bin/</value></values>" > "$z100/1.0/values.xml"
 
+# The update server: a real FTP server (python3-pyftpdlib) on this machine, serving stubs/update
+# with the setup stand-in, under the host name that the program asks for.
+grep -q "update.devicecentre.example" /etc/hosts || echo "127.0.0.1 update.devicecentre.example" >> /etc/hosts
+cp "$here/bin/Setup.exe" "$here/stubs/update/Software/Device Centre/Setup.exe"
+# The update is saved as Setup.exe and started as setup.exe, one file on Windows' file system.
+ln -sf Setup.exe "$dc/Update/setup.exe"
+if ! pgrep -f "ftpserver.py" >/dev/null; then
+    /usr/bin/python3 "$here/stubs/update/ftpserver.py" "$here/stubs/update" >/tmp/devicecentre-ftp.log 2>&1 &
+fi
+
 exec mono "$here/bin/$1" "${@:2}"
