@@ -127,6 +127,7 @@ namespace Tests
         public void AnOlderServerVersionMeansTheLatestIsInstalled()
         {
             Directory.CreateDirectory(Update);
+            File.Delete(Update + "/Setup.exe");
             using (UpdateServer server = new UpdateServer(0))
             using (DeviceCentre dc = new DeviceCentre(false))
             {
