@@ -25,11 +25,15 @@ mkdir -p "$dc/INI" "$dc/Firmwares/ED/Backup" "$dc/Drivers" "$dc/Update" "$dc/Cal
 cp -n "$here/001_MyCyUSB/Report/Report-Basic.xlsx" "$dc/Calibration/Report/" 2>/dev/null || true
 # The driver installer and the driver store stand-ins, where the program looks for them.
 for arch in x86 amd64 ia64; do
-    mkdir -p "$dc/Drivers/installer/EngMui/$arch"
+    mkdir -p "$dc/Drivers/installer/EngMui/$arch" "$dc/Drivers/installer/$arch"
     cp "$here/stubs/bin/dpinst.exe" "$dc/Drivers/installer/EngMui/$arch/"
     cp "$here/stubs/difxapi/obj/DIFxAPI.dll" "$dc/Drivers/installer/$arch/"
 done
 mkdir -p "$dc/Drivers/ziveusb/driver" "$dc/Drivers/xenopci/io"
+# The Windows folder (%windir%), whose inf folder Open INF Folder shows; the program adds "\inf"
+# and hands it to explorer unquoted, so the trailing slash keeps the path whole.
+export windir=/tmp/devicecentre/windows/
+mkdir -p "${windir}inf"
 
 # The startup list in Mono's registry (Tools -> Option sets the program's entry there).
 mkdir -p /etc/mono/registry/LocalMachine/software/microsoft/windows/currentversion/run

@@ -18,6 +18,8 @@ namespace Tests
     public class DriversAndUpdateTests
     {
         private static readonly string Drivers = DeviceCentre.INIFile.Replace("/INI/DEVICE CENTRE.INI", "/Drivers");
+        // The Drivers folder as the program writes it, in Windows' form.
+        private static readonly string WindowsDrivers = DeviceCentre.INIFile.Replace("/INI/DEVICE CENTRE.INI", "\\Drivers").Replace("/usr/share/", "/usr/share\\").Replace('/', '\\').Replace("\\usr\\share\\", "/usr/share\\");
         private static readonly string Update = DeviceCentre.INIFile.Replace("/INI/DEVICE CENTRE.INI", "/Update");
 
         private static string InstallStandIns()
@@ -41,11 +43,17 @@ namespace Tests
                 dc.Show();
                 Dialogs.AnswerMessage(DialogResult.OK);
                 dc.Click("installToolStripMenuItem");
+                // The program ends to let the driver installer work.
+                Assert.True(dc.Form.IsDisposed);
+            }
+            using (DeviceCentre dc = new DeviceCentre(false))
+            {
+                dc.Show();
                 Dialogs.AnswerMessage(DialogResult.OK);
                 dc.Click("uninstallToolStripMenuItem");
+                Assert.True(dc.Form.IsDisposed);
                 Assert.True(TestPaths.WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == 2));
-                string drivers = DeviceCentre.INIFile.Replace("/INI/DEVICE CENTRE.INI", "\\Drivers").Replace("/usr/share/", "/usr/share\\").Replace('/', '\\').Replace("\\usr\\share\\", "/usr/share\\");
-                Assert.Equal(new[] { "dpinst.exe /LM /PATH " + drivers + "\\ziveusb\\driver", "dpinst.exe /U " + drivers + "\\ziveusb\\driver\\ziveusb.inf" }, File.ReadAllLines(log));
+                Assert.Equal(new[] { "dpinst.exe /LM /PATH " + WindowsDrivers + "\\ziveusb\\driver", "dpinst.exe /U " + WindowsDrivers + "\\ziveusb\\driver\\ziveusb.inf" }, File.ReadAllLines(log));
             }
         }
 
@@ -62,8 +70,7 @@ namespace Tests
                 dc.Click("openFolderToolStripMenuItem");
                 dc.Click("openFolderInInfToolStripMenuItem");
                 Assert.True(TestPaths.WaitFor(() => File.ReadAllLines(log).Length == 2));
-                // Mono hands the folder on without its backslashes, as a shell would.
-                Assert.Contains(File.ReadAllLines(log), l => l.StartsWith("explorer /usr/share") && l.EndsWith("Drivers"));
+                Assert.Contains("explorer " + WindowsDrivers, File.ReadAllLines(log));
             }
             Environment.SetEnvironmentVariable("PATH", path);
             Environment.SetEnvironmentVariable("STUB_LOG", null);
@@ -82,7 +89,10 @@ namespace Tests
                 Assert.Equal("It is not the drivers to uninstall", said);
 
                 string inf = DeviceCentre.INIFile.Replace("/INI/DEVICE CENTRE.INI", "").Replace("/OBRITRA LAB/DEVICE CENTRE", "\\OBRITRA LAB\\DEVICE CENTRE") + "\\Drivers\\xenopci\\io\\wpci_io.inf";
-                File.WriteAllText(Drivers + "/installer/x86/driverstore.txt", inf + "\n");
+                Dialogs.AnswerMessage("Do you want to install the drivers?", DialogResult.Yes);
+                Dialogs.AnswerMessage("Successfully installed!", DialogResult.OK);
+                dc.Click("pciioinstallToolStripMenuItem");
+                Assert.Equal(inf + "\n", File.ReadAllText(Drivers + "/installer/x86/driverstore.txt"));
                 Dialogs.AnswerMessage(DialogResult.OK, m => said = m);
                 dc.Click("pciioinstallToolStripMenuItem");
                 Assert.Equal("Already installed!", said);
@@ -102,13 +112,13 @@ namespace Tests
             private readonly Process m_Server;
             public readonly string Root = Path.Combine(Path.GetTempPath(), "ftp-" + Guid.NewGuid().ToString("N"));
 
-            public UpdateServer(int major)
+            public UpdateServer(int major, int minor)
             {
                 if (!File.ReadAllText("/etc/hosts").Contains("update.devicecentre.example"))
                     File.AppendAllText("/etc/hosts", "127.0.0.1 update.devicecentre.example\n");
                 string folder = Root + "/Software/Device Centre";
                 Directory.CreateDirectory(folder);
-                File.WriteAllText(folder + "/UpdateInfo.ini", "[Version]\nMajor=" + major + "\nMinor=0\nBuild=0\nRevision=0\n");
+                File.WriteAllText(folder + "/UpdateInfo.ini", "[Version]\nMajor=" + major + "\nMinor=" + minor + "\nBuild=0\nRevision=0\n");
                 File.Copy(Path.Combine(TestPaths.Root, "bin", "Setup.exe"), folder + "/Setup.exe");
                 File.Copy(Path.Combine(TestPaths.Root, "stubs", "update", "Software", "Device Centre", "Device_Centre.msi"), folder + "/Device_Centre.msi");
                 m_Server = Process.Start(new ProcessStartInfo("/usr/bin/python3", Path.Combine(TestPaths.Root, "stubs", "update", "ftpserver.py") + " " + Root) { UseShellExecute = false });
@@ -128,7 +138,7 @@ namespace Tests
         {
             Directory.CreateDirectory(Update);
             File.Delete(Update + "/Setup.exe");
-            using (UpdateServer server = new UpdateServer(0))
+            using (UpdateServer server = new UpdateServer(0, 9))
             using (DeviceCentre dc = new DeviceCentre(false))
             {
                 dc.Show();
@@ -158,6 +168,12 @@ namespace Tests
                 ToolStripItem status = Reflect.Get<ToolStripItem>(form, "tsslabelStatus");
                 Assert.True(TestPaths.WaitFor(() => status.Text == "Cannot connect to the update server." && Reflect.Get<ToolStrip>(form, "toolStripMain").Enabled));
                 Assert.True(Reflect.Get<TreeView>(form, "treeViewDevList").Enabled);
+
+                // Help -> Product Update with the server down: the window is usable again.
+                Dialogs.AnswerMessage(DialogResult.OK);
+                Reflect.Handle(form, "productUpToolStripMenuItem_Click");
+                Assert.Equal("Cannot connect to the update server.", status.Text);
+                Assert.True(Reflect.Get<ToolStrip>(form, "toolStripMain").Enabled && Reflect.Get<TreeView>(form, "treeViewDevList").Enabled);
                 form.Dispose();
             }
         }
@@ -173,7 +189,7 @@ namespace Tests
             Process.Start(new ProcessStartInfo("ln", "-s Setup.exe \"" + Update + "/setup.exe\"") { UseShellExecute = false }).WaitForExit();
             string log = Path.GetTempFileName();
             Environment.SetEnvironmentVariable("STUB_LOG", log);
-            using (UpdateServer server = new UpdateServer(9))
+            using (UpdateServer server = new UpdateServer(9, 0))
             using (DeviceCentre dc = new DeviceCentre(false))
             {
                 dc.Show();

@@ -87,7 +87,10 @@ namespace Tests
         public void DecliningTheDowngradeLeavesTheDevice()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllBytes(file, Firmware(1, 100));
+            // 0.9.0.0 is older than the device's 1.0.0.0, though its second part is larger.
+            byte[] older = Firmware(0, 100);
+            BitConverter.GetBytes(9).CopyTo(older, 0x800C);
+            File.WriteAllBytes(file, older);
             using (DeviceCentre dc = new DeviceCentre(false, ED2))
             {
                 dc.Show();

@@ -153,6 +153,14 @@ namespace Tests
                 Type dscr = device == SP2 ? typeof(UsbDscrSP2) : typeof(UsbDscr);
                 byte[] boot = dc.Devices.Memory(Serial(device), "boot-eeprom.bin");
                 Assert.Equal("NEW123456789", Utf16(boot, offset + Offset(dscr, "SerialstringDescriptor") + 2, 12));
+                Assert.Equal(Convert.ToUInt16(device.Split(';')[1], 16), BitConverter.ToUInt16(boot, offset + 10));
+
+                // Detached and attached again, the instrument enumerates with the serial written.
+                dc.Devices.List();
+                Assert.True(TestPaths.WaitFor(() => dc.Group(Group(device)).Nodes.Count == 0));
+                dc.Devices.List(device);
+                Assert.True(TestPaths.WaitFor(() => dc.Group(Group(device)).Nodes.Count == 1));
+                Assert.StartsWith("NEW123456789 - ", dc.Group(Group(device)).Nodes[0].Text);
             }
         }
 

@@ -24,7 +24,7 @@ namespace MyCyUSB
         public const UInt16 CMD_USB_EEPROM_WRITE = 0x0301;
 
         private CyUSBDevice usbdevice = null;
-        public CyUSBDevice UsbDevice { set { usbdevice = value; } }
+        public virtual CyUSBDevice UsbDevice { set { usbdevice = value; } }
 
         /// <summary>
         /// The packet header, marshalled, for a command with size data bytes.

@@ -830,6 +830,7 @@ namespace MyCyUSB
             // 
             resources.ApplyResources(this.configurationToolStripMenuItem2, "configurationToolStripMenuItem2");
             this.configurationToolStripMenuItem2.Name = "configurationToolStripMenuItem2";
+            this.configurationToolStripMenuItem2.Click += new System.EventHandler(this.configurationToolStripMenuItem_Click);
             // 
             // toolStripSeparator13
             // 

@@ -1349,7 +1349,7 @@ namespace MyCyUSB
         #region Driver
         private void openFolderToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start("explorer.exe", m_strDriverDir);
+            System.Diagnostics.Process.Start("explorer.exe", "\"" + m_strDriverDir + "\"");
         }
 
         private void pciioinstallToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1376,7 +1376,8 @@ namespace MyCyUSB
             uint dwRtn = (uint)mylib.IsInstalledDriver(infPath);
             if (dwRtn != 0)
             {
-                if (MessageBox.Show("Do you want to install the drivers? It will take several minutes.", "Information", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+                if (MessageBox.Show("Do you want to install the drivers? It will take several minutes.", "Information", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes
+                    && mylib.InstallDriver(infPath, 0) == 0)
                 {
                     MessageBox.Show("Successfully installed!", "Information", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
@@ -1451,7 +1452,7 @@ namespace MyCyUSB
             String strArgs = "/LM /PATH \"" + infPath + "\"";
             String args = strArgs;
             System.Diagnostics.Process.Start(strdpinst, args);
-            Close();
+            Application.Exit();
         }
 
         private void uninstallToolStripMenuItem_Click_1(object sender, EventArgs e)
@@ -1479,7 +1480,7 @@ namespace MyCyUSB
             String strArgs = "/U \"" + infPath + "\"";
             String args = strArgs;
             System.Diagnostics.Process.Start(strdpinst, args);
-            Close();
+            Application.Exit();
         }
 
         private void openFolderInInfToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1724,9 +1725,10 @@ namespace MyCyUSB
                 }
                 for (int i = 0; i < nNewVersion.Length; i++)
                 {
-                    if (bNewer == true)
+                    if (nCurVersion[i] != nNewVersion[i])
                     {
                         bNewer = nCurVersion[i] > nNewVersion[i] ? false : true;
+                        break;
                     }
                 }
                 if (bNewer == true)
@@ -1912,9 +1914,12 @@ namespace MyCyUSB
                     client.DownloadFileAsync(uri, m_strUpdateDir + "/UpdateInfo.ini");
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                MessageBox.Show(e.ToString());
+                tsslabelStatus.Text = Properties.Resources.Main_NOTCONN_UPSERVER;
+                toolStripProgressBarStatus.Visible = false;
+                this.toolStripMain.Enabled = true;
+                this.treeViewDevList.Enabled = true;
             }
         }
 
@@ -1942,7 +1947,7 @@ namespace MyCyUSB
                 dcVerINIData.GetVersionInfo();
                 bool bNewVer = true;
                 Version ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-                if (ver.Major >= dcVerINIData.Major && ver.Minor >= dcVerINIData.Minor && ver.Build >= dcVerINIData.Build && ver.Revision >= dcVerINIData.Revision)
+                if (ver >= new Version(dcVerINIData.Major, dcVerINIData.Minor, dcVerINIData.Build, dcVerINIData.Revision))
                 {
                     bNewVer = false;
                 }
@@ -1974,9 +1979,12 @@ namespace MyCyUSB
                                 client.DownloadFileAsync(uri, m_strUpdateDir + "/Setup.exe");
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            MessageBox.Show(ex.ToString());
+                            tsslabelStatus.Text = Properties.Resources.Main_NOTCONN_UPSERVER;
+                            toolStripProgressBarStatus.Visible = false;
+                            this.toolStripMain.Enabled = true;
+                            this.treeViewDevList.Enabled = true;
                         }
                     }
                     else
@@ -2022,9 +2030,12 @@ namespace MyCyUSB
                         client.DownloadFileAsync(uri, m_strUpdateDir + "/Device_Centre.msi");
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    MessageBox.Show(ex.ToString());
+                    tsslabelStatus.Text = Properties.Resources.Main_NOTCONN_UPSERVER;
+                    toolStripProgressBarStatus.Visible = false;
+                    this.toolStripMain.Enabled = true;
+                    this.treeViewDevList.Enabled = true;
                 }
             }
             else

@@ -1,4 +1,5 @@
 using System;
+using CyUSB;
 
 namespace MyCyUSB
 {
@@ -13,6 +14,18 @@ namespace MyCyUSB
         {
             UsbDscr = new UsbDescriptor();
             UsbDscr.Init();
+        }
+
+        /// <summary>
+        /// The family shares one descriptor set: it carries the product id of the device.
+        /// </summary>
+        public override CyUSBDevice UsbDevice
+        {
+            set
+            {
+                base.UsbDevice = value;
+                UsbDscr.usbdscr_sp2.deviceDescriptor.idProduct = value.ProductID;
+            }
         }
 
         protected override byte[] Header(UInt16 command, UInt16 size)

@@ -17,6 +17,8 @@ namespace EDManager
         private SI_INIData m_INIData;
         private ShareMemoryEdustat m_ShareMemoryEdustat;
         private stShareMemoryEdustat m_sReadings;
+        // Mono's WinForms posts its own message 0x401 to windows: an answer counts after a Run.
+        private bool m_bSequenceSent;
 
         internal ListBox listBoxFolders = new ListBox();
         internal ListBox listBoxFiles = new ListBox();
@@ -71,7 +73,11 @@ namespace EDManager
                     Activate();
                     break;
                 case (int)ShareMemoryMessage.RUN_MM_RUN_SEQ_COMPLETED:
-                    labelStatus.Text = "Sequence applied";
+                    if (m_bSequenceSent)
+                    {
+                        labelStatus.Text = "Sequence applied";
+                        m_bSequenceSent = false;
+                    }
                     break;
             }
         }
@@ -92,6 +98,7 @@ namespace EDManager
             if (file == null)
                 return;
             m_ShareMemoryEdustat.SetSeqFileName(file);
+            m_bSequenceSent = true;
             m_ShareMemoryEdustat.SendMessageToServer((int)ShareMemoryMessage.RUN_MM_RUN_SEQ);
             labelStatus.Text = "Sequence sent: " + Path.GetFileName(file);
         }

@@ -56,6 +56,12 @@ namespace CyUSB
         public string Product { get; internal set; }
 
         /// <summary>
+        /// The device's line in the list ("VVVV-PPPP-serial" as listed): who it is while attached,
+        /// and its memories' folder.
+        /// </summary>
+        internal string ListKey;
+
+        /// <summary>
         /// The device's node, its Tag the device itself.
         /// </summary>
         public TreeNode Tree
@@ -177,7 +183,7 @@ namespace CyUSB
             List<USBDevice> now = DeviceListFile.Read();
             foreach (USBDevice old in m_Devices.ToArray())
             {
-                if (now.Find(d => DeviceListFile.Key(d) == DeviceListFile.Key(old)) == null)
+                if (now.Find(d => d.ListKey == old.ListKey) == null)
                 {
                     m_Devices.Remove(old);
                     CyUSBDevice cy = old as CyUSBDevice;
@@ -189,7 +195,7 @@ namespace CyUSB
             }
             foreach (USBDevice dev in now)
             {
-                if (m_Devices.Find(d => DeviceListFile.Key(d) == DeviceListFile.Key(dev)) == null)
+                if (m_Devices.Find(d => d.ListKey == dev.ListKey) == null)
                 {
                     m_Devices.Add(dev);
                     if (DeviceAttached != null)

@@ -225,7 +225,9 @@ namespace CyUSB
                 dev.Product = f[3].Trim();
                 dev.FriendlyName = f[4].Trim();
                 dev.BcdDevice = Convert.ToUInt16(f[5].Trim());
-                dev.Simulation = SimulatedDevice.Create(dev, Path.Combine(Folder, Key(dev)));
+                dev.ListKey = Key(dev);
+                dev.Simulation = SimulatedDevice.Create(dev, Path.Combine(Folder, dev.ListKey));
+                dev.Simulation.Enumerate(dev);
                 devices.Add(dev);
             }
             return devices;
@@ -281,6 +283,36 @@ namespace CyUSB
         internal Memory BootEeprom
         {
             get { return m_BootEeprom ?? (m_BootEeprom = Open("boot-eeprom.bin", 65536, 0xFF)); }
+        }
+
+        /// <summary>
+        /// Gives the device the product id and serial number of the descriptors in its memory, as
+        /// a host reads them when the device is attached; a blank memory leaves the list's values.
+        /// </summary>
+        internal virtual void Enumerate(USBDevice dev)
+        {
+        }
+
+        /// <summary>
+        /// Reads a descriptor block: the device descriptor, then descriptors one after another,
+        /// each as long as its bLength; a string descriptor takes stringSlot bytes where that is
+        /// not 0. The serial number is the string that the device descriptor's iSerialNumber names.
+        /// </summary>
+        protected static void Enumerate(USBDevice dev, byte[] block, int stringSlot)
+        {
+            if (block[0] != 18 || block[1] != 1)
+                return;
+            dev.ProductID = BitConverter.ToUInt16(block, 10);
+            int offset = 0, strings = 0;
+            while (offset + 2 <= block.Length && block[offset] >= 2 && offset + block[offset] <= block.Length)
+            {
+                if (block[offset + 1] == 3 && strings++ == block[16])
+                {
+                    dev.SerialNumber = System.Text.Encoding.Unicode.GetString(block, offset + 2, block[offset] - 2).TrimEnd('\0');
+                    return;
+                }
+                offset += block[offset + 1] == 3 && stringSlot > 0 ? stringSlot : block[offset];
+            }
         }
 
         protected void Reply(byte[] data)

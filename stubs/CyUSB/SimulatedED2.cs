@@ -39,6 +39,16 @@ namespace CyUSB
             }
         }
 
+        /// <summary>
+        /// A configured ED2 (0xA5 at 8000) serves the descriptor block at the start of its EEPROM,
+        /// its strings in slots of 258 bytes.
+        /// </summary>
+        internal override void Enumerate(USBDevice dev)
+        {
+            if (m_Eeprom.Read(8000, 1)[0] == 0xA5)
+                Enumerate(dev, m_Eeprom.Read(0, 2048), 258);
+        }
+
         protected override bool IsInEndpoint(int endpoint)
         {
             return endpoint == 2;

@@ -7,6 +7,7 @@
 // and packet numbers too) and size data bytes; the answer on EndPoints[2] is the same header
 // with index 0 (1 when refused) and the answer's data. An erase takes three polls to finish.
 using System;
+using System.IO;
 
 namespace CyUSB
 {
@@ -15,12 +16,23 @@ namespace CyUSB
         private static readonly int[] s_FlashSectors = { 0x00000, 0x02000, 0x03000, 0x04000, 0x08000, 0x10000, 0x18000, 0x20000, 0x28000, 0x30000, 0x38000, 0x40000 };
         private const int ERASE_POLLS = 3;
         private readonly int m_nHeaderSize;
+        private readonly int m_nDescriptorOffset;
 
         public SimulatedFX2(string folder, ushort productId)
             : base(folder)
         {
             bool sp2 = productId == 0x10 || productId == 0x50 || productId == 0x60 || productId == 0x70 || productId == 0x110 || productId == 0x130;
             m_nHeaderSize = sp2 ? 13 : 6;
+            m_nDescriptorOffset = sp2 ? 156 : 140;
+        }
+
+        /// <summary>
+        /// The instruments' firmware serves the descriptor block kept in the boot EEPROM.
+        /// </summary>
+        internal override void Enumerate(USBDevice dev)
+        {
+            if (dev.VendorID == 0x2393 && File.Exists(Path.Combine(m_strFolder, "boot-eeprom.bin")))
+                Enumerate(dev, BootEeprom.Read(m_nDescriptorOffset, 1024), 0);
         }
 
         protected override bool IsInEndpoint(int endpoint)
