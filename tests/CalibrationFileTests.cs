@@ -70,13 +70,13 @@ namespace Tests
                 Assert.Equal("0", bar.Items["toolStripTextBoxCurrCh"].Text);
 
                 // editing shows the raw number, then the formatted one
+                Action<DataGridView> endEdit = g => info.GetType().GetMethod("dgv_CellEndEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(info, new object[] { g, null });
                 DataGridView g0 = grid(0);
                 g0.CurrentCell = g0.Rows[0].Cells[2];
-                Reflect.Get<object>(info, "m_CalibData");
                 info.GetType().GetMethod("dgv_CellBeginEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(info, new object[] { g0, null });
                 Assert.Equal(0.0001, g0.CurrentCell.Value);
                 g0.CurrentCell.Value = "0.002";
-                info.GetType().GetMethod("dgv_CellEndEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(info, new object[] { g0, null });
+                endEdit(g0);
                 Assert.Equal("2.0000mA", g0.CurrentCell.Value);
 
                 Reflect.Handle(info, "copyToolStripMenuItem_Click");
@@ -86,11 +86,16 @@ namespace Tests
                 Dialogs.Answer<Paste_Range>(f => { f.Start = 2; f.End = 2; f.DialogResult = DialogResult.OK; });
                 Reflect.Handle(info, "pasteRangeToolStripMenuItem1_Click");
                 Assert.Equal("2.0000mA", grid(2).Rows[0].Cells[2].Value);
+                // A pasted channel edited afterwards leaves the source as it was.
+                DataGridView g1 = grid(1);
+                g1.CurrentCell = g1.Rows[0].Cells[2];
+                g1.CurrentCell.Value = "0.003";
+                endEdit(g1);
 
                 Reflect.Handle(info, "voltageInToolStripMenuItem_Click");
                 Assert.Equal(5, grid(0).Rows.Count);
                 Reflect.Handle(info, "buttonOK_Click");
-                Assert.Equal(0.002, data.ChannelData[2].m_IItemData[0].InputMaxValue);
+                Assert.Equal(new[] { 0.002, 0.003, 0.002 }, data.ChannelData.Take(3).Select(c => c.m_IItemData[0].InputMaxValue));
                 Assert.True(data.AuxVoltage);
             }
         }
@@ -210,6 +215,18 @@ namespace Tests
                 Dialogs.AnswerMessage(DialogResult.Cancel, m => asked = m);
                 w.Handle("FileNewToolStripMenuItem_Click");
                 Assert.Equal(new MyCyUSB.Properties.Settings().strFileNotSaved, asked);
+                Assert.Same(before, w.Get<WCalibData>("m_WCalibData"));
+
+                // Not saved, then Cancel in the new or imported file's dialog: the open data stays.
+                Dialogs.AnswerMessage(DialogResult.No);
+                Dialogs.Answer<CalibInfo>(f => f.DialogResult = DialogResult.Cancel);
+                w.Handle("FileNewToolStripMenuItem_Click");
+                Assert.Same(before, w.Get<WCalibData>("m_WCalibData"));
+                w.Handle("FileExportCfgFileToolStripMenuItem_Click");
+                Dialogs.AnswerMessage(DialogResult.No);
+                Dialogs.AnswerFile(CalibrationWindow.Folder + "/WPciServer.cfg");
+                Dialogs.Answer<CalibInfo>(f => f.DialogResult = DialogResult.Cancel);
+                w.Handle("importToolStripMenuItem_Click");
                 Assert.Same(before, w.Get<WCalibData>("m_WCalibData"));
 
                 Dialogs.AnswerMessage(DialogResult.Cancel);

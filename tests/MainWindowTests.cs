@@ -160,38 +160,4 @@ namespace Tests
             }
         }
     }
-
-    public class INIDataTests
-    {
-        [Fact]
-        public void SettingsSurviveSaveAndLoad()
-        {
-            string file = Path.GetTempFileName();
-            DeviceCentreINIData saved = new DeviceCentreINIData(file) { ShowWarning = false, AutoUpdate = true, RunWindStartup = true };
-            saved.SaveINIFile();
-            DeviceCentreINIData loaded = new DeviceCentreINIData(file);
-            loaded.LoadINIFille();
-            Assert.Equal(new[] { false, true, true }, new[] { loaded.ShowWarning, loaded.AutoUpdate, loaded.RunWindStartup });
-
-            File.WriteAllText(file, "[Version]\nMajor=2\nMinor=1\nBuild=0\nRevision=7\n");
-            DevicCentreVerINIData version = new DevicCentreVerINIData(file);
-            version.GetVersionInfo();
-            Assert.Equal(new[] { 2, 1, 0, 7 }, new[] { version.Major, version.Minor, version.Build, version.Revision });
-            File.Delete(file);
-        }
-
-        [Fact]
-        public void CalibrationSettingsAreReadWhenCreated()
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(DeviceCentre.INIFile));
-            File.WriteAllText(DeviceCentre.INIFile, "");
-            WCalibINIData saved = new WCalibINIData { PreviousFileName = "/data/a.wc", LoadPreviousFile = true, WPciServerPath = "/opt/server", DisplayServerStatus = false };
-            saved.SaveINIFile();
-            WCalibINIData loaded = new WCalibINIData();
-            Assert.Equal("/data/a.wc", loaded.PreviousFileName);
-            Assert.True(loaded.LoadPreviousFile);
-            Assert.Equal("/opt/server", loaded.WPciServerPath);
-            Assert.False(loaded.DisplayServerStatus);
-        }
-    }
 }

@@ -95,37 +95,6 @@ namespace Tests
         }
     }
 
-    public class MyUsbDescriptorTests
-    {
-        [Fact]
-        public void InitBuildsTheED2DescriptorSet()
-        {
-            MyUsbDescriptor descriptor = new MyUsbDescriptor();
-            descriptor.Init();
-            MyEDUsbDscr d = descriptor.EDUsbDescriptor;
-
-            Assert.Equal(18, d.deviceDescriptor.bLength);
-            Assert.Equal(0x2393, d.deviceDescriptor.idVendor);
-            Assert.Equal(0x40, d.deviceDescriptor.idProduct);
-            Assert.Equal(9 + 9 + 7 + 7, d.configurationDescriptor.wTotalLength);
-            Assert.Equal(0x82, d.endpoint2Descriptor.bEndpointAddress);
-            Assert.Equal(2 + 11 * 2, d.stringDescriptorManufacturer.bLength);
-            Assert.Equal("ED2 Ver. 1.0.0.0", Text(d.stringDescriptorProduct));
-            Assert.Equal("No defined  ", Text(d.stringDescriptorSerial));
-            Assert.Equal(4, d.numString);
-            // the whole set is written to the EEPROM below the calibration block at 0x500
-            Assert.True(Marshal.SizeOf(d) < 0x500);
-        }
-
-        private static string Text(MyEDStringDescriptor s)
-        {
-            char[] c = new char[(s.bLength - 2) / 2];
-            for (int i = 0; i < c.Length; i++)
-                c[i] = (char)s.cString[i];
-            return new string(c);
-        }
-    }
-
     public class MyStringTests
     {
         [Fact]

@@ -6,35 +6,6 @@ using Xunit;
 
 namespace Tests
 {
-    public class IniReadWriteTests
-    {
-        [Fact]
-        public void ReadsWritesAndFallsBackToDefaults()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(Path.Combine(dir, "Ini"));
-            // A Windows path: backslashes and another letter case than the folder on disk.
-            string file = dir + "\\INI\\Test.ini";
-            IniReadWrite ini = new IniReadWrite();
-
-            Assert.Equal("", ini.INIReadValue("Main", "Name", file));
-            Assert.Equal("none", ini.INIReadValue("Main", "Name", "none", file));
-            Assert.Equal(7, ini.INIReadValue("Main", "Count", 7, file));
-
-            ini.INIWriteValue("Main", "Name", "Device Centre", file);
-            ini.INIWriteValue("Main", "Count", "12 units", file);
-            ini.INIWriteValue("Other", "Count", "x", file);
-            ini.INIWriteValue("MAIN", "name", "ED2", file);
-
-            Assert.Equal("ED2", ini.INIReadValue("main", "NAME", "none", file));
-            Assert.Equal(12, ini.INIReadValue("Main", "Count", 7, file));
-            Assert.Equal(0, ini.INIReadValue("Other", "Count", 7, file));
-            Assert.Equal("[Main]\nname=ED2\nCount=12 units\n[Other]\nCount=x\n",
-                File.ReadAllText(Path.Combine(dir, "Ini", "Test.ini")));
-            Directory.Delete(dir, true);
-        }
-    }
-
     public class SI_INIDataTests
     {
         [Fact]

@@ -165,6 +165,10 @@ namespace Tests
                 Assert.True(bench.Run());
                 DataGridView check = bench.Get<DataGridView>("dataGridViewCheck");
                 Assert.Equal(32, check.Rows.Count);
+
+                // Back in calibration mode, the channels list their items again.
+                bench.Window.Handle("calibrationToolStripMenuItem_Click");
+                Assert.Equal(4, bench.Window.Root.Nodes[0].Nodes.Count);
             }
         }
 

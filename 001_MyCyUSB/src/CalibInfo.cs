@@ -389,14 +389,15 @@ namespace MyCyUSB
 
 			ChCalibInfo chcalibinfo2 = tabControl.TabPages[Convert.ToInt32(toolStripTextBoxCurrCh.Text)].Controls["chinfo"] as ChCalibInfo;
 			DataGridView dgv2 = chcalibinfo2.Controls["dataGridViewCalibInfo"] as DataGridView;
-			// Value and Tag are copied cell by cell. Rows line up because every tab is built with
-			// the same ranges and aux rows.
+			// Value and Tag are copied cell by cell, each cell getting its own CalibItem. Rows line
+			// up because every tab is built with the same ranges and aux rows.
 			for (int i = 0; i < dgv1.RowCount; i++)
 			{
 				for (int j = 0; j < dgv1.Rows[i].Cells.Count; j++)
 				{
 					dgv2.Rows[i].Cells[j].Value = dgv1.Rows[i].Cells[j].Value;
-					dgv2.Rows[i].Cells[j].Tag = dgv1.Rows[i].Cells[j].Tag;
+					CalibItem ci = dgv1.Rows[i].Cells[j].Tag as CalibItem;
+					dgv2.Rows[i].Cells[j].Tag = ci == null ? dgv1.Rows[i].Cells[j].Tag : new CalibItem(ci.ItemType, ci.ItemDoubleValue);
 				}
 			}
 
@@ -422,7 +423,8 @@ namespace MyCyUSB
 						for (int j = 0; j < dgv1.Rows[i].Cells.Count; j++)
 						{
 							dgv2.Rows[i].Cells[j].Value = dgv1.Rows[i].Cells[j].Value;
-							dgv2.Rows[i].Cells[j].Tag = dgv1.Rows[i].Cells[j].Tag;
+							CalibItem ci = dgv1.Rows[i].Cells[j].Tag as CalibItem;
+							dgv2.Rows[i].Cells[j].Tag = ci == null ? dgv1.Rows[i].Cells[j].Tag : new CalibItem(ci.ItemType, ci.ItemDoubleValue);
 						}
 					}
 				}
@@ -435,6 +437,9 @@ namespace MyCyUSB
 
 		private void toolStripTextBoxChCnt_Leave(object sender, EventArgs e)
 		{
+			// The grid is saved before the count changes, because the refill rebuilds the rows
+			// from m_CalibData and would drop unsaved edits.
+			SaveViewToCalibData();
 			m_nChannelCount = Convert.ToInt32(toolStripTextBoxChCnt.Text);
 			UpdateTabChannelList();
 		}

@@ -48,6 +48,11 @@ namespace MyCyUSB
         {
             InitializeComponent();
             m_CalibMode = mode;
+            // The WBCS items' manual form; ED items open theirs on a node's double click.
+            if (m_CalibMode != CalibMode.ED)
+            {
+                this.treeViewCalibList.MouseDoubleClick += treeViewCalibList_MouseDoubleClick;
+            }
             m_WCUsbDevice = wcBox;
             m_Edustat = edustat;
             m_EDUsbDevice = edustat.USBDevice;
@@ -248,7 +253,6 @@ namespace MyCyUSB
             this.treeViewCalibList.ImageList = this.imageList;
             this.treeViewCalibList.Nodes.Add("Node0", "Calibration List");
             this.treeViewCalibList.AfterCheck += treeViewCalibList_AfterCheck;
-            this.treeViewCalibList.MouseDoubleClick += treeViewCalibList_MouseDoubleClick;
             this.treeViewCalibList.NodeMouseDoubleClick += treeViewCalibList_NodeMouseDoubleClick;
             this.ControlAxis = new XAxis();
             this.MeasureAxis = new YAxis();

@@ -765,7 +765,7 @@ namespace MyCyUSB
             checkToolStripMenuItem.Checked = false;
             // Switching to calibration view rebuilds the list only when a calibration file is
             // loaded.
-            if (m_bCalibFileOpened)
+            if (m_FileOpenStatus != FileOpenStatus.NotOpened)
             {
                 UpdateCalibrationListV2();
             }

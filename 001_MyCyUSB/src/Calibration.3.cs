@@ -578,15 +578,16 @@ namespace MyCyUSB
             FileListForm fileListForm = new FileListForm(m_strFileDir);
             if (fileListForm.ShowDialog() == DialogResult.OK)
             {
-                m_WCalibData = new WCalibData();
-                m_WCalibData.Saved += new EventHandler(WCalibData_Saved);
+                // The file is loaded aside: the open data stays until the dialog's OK.
+                WCalibData calibData = new WCalibData();
+                calibData.Saved += new EventHandler(WCalibData_Saved);
                 // Defaults are initialised before the file is loaded, so values missing from the
                 // file keep their defaults.
-                m_WCalibData.InitCalibData();
+                calibData.InitCalibData();
 
-                m_WCalibData.LoadWCalibDataToFile(fileListForm.FileName);
+                calibData.LoadWCalibDataToFile(fileListForm.FileName);
 
-                CalibInfo calibInfo = new CalibInfo(m_WCalibData);
+                CalibInfo calibInfo = new CalibInfo(calibData);
                 calibInfo.Text = "Open";
                 if (calibInfo.ShowDialog() == DialogResult.OK)
                 {
@@ -672,11 +673,11 @@ namespace MyCyUSB
 
             // The same setup as Open, but nothing is loaded and the file stays untitled until its
             // first save.
-            m_WCalibData = new WCalibData();
-            m_WCalibData.Saved += new EventHandler(WCalibData_Saved);
-            m_WCalibData.InitCalibData();
+            WCalibData calibData = new WCalibData();
+            calibData.Saved += new EventHandler(WCalibData_Saved);
+            calibData.InitCalibData();
 
-            CalibInfo calibInfo = new CalibInfo(m_WCalibData);
+            CalibInfo calibInfo = new CalibInfo(calibData);
             calibInfo.Text = "New";
             if (calibInfo.ShowDialog() == DialogResult.OK)
             {

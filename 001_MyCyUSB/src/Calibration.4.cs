@@ -119,14 +119,14 @@ namespace MyCyUSB
 
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                // A new data object is built and its Saved handler attached before it is
+                // A new data object is built aside and its Saved handler attached before it is
                 // initialised and filled from the chosen file.
-                m_WCalibData = new WCalibData();
-                m_WCalibData.Saved += new EventHandler(WCalibData_Saved);
-                m_WCalibData.InitCalibData();
-                m_WCalibData.ImportCFGFile(openFileDialog.FileName);
+                WCalibData calibData = new WCalibData();
+                calibData.Saved += new EventHandler(WCalibData_Saved);
+                calibData.InitCalibData();
+                calibData.ImportCFGFile(openFileDialog.FileName);
 
-                CalibInfo dlg = new CalibInfo(m_WCalibData);
+                CalibInfo dlg = new CalibInfo(calibData);
                 dlg.Text = "Import";
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {

@@ -83,7 +83,7 @@ namespace MyCyUSB
             IniReadWrite ini = new IniReadWrite();
             PreviousFileName = ini.INIReadValue(sectionName, "PreviousFileName", "", INIFile);
             LoadPreviousFile = ini.INIReadValue(sectionName, "LoadPreviousFile", 0, INIFile) != 0;
-            WPciServerPath = ini.INIReadValue(sectionName, "WPciServerPath", "WPciServer.exe", INIFile);
+            WPciServerPath = ini.INIReadValue(sectionName, "WPciServerPath", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WPciServer.exe"), INIFile);
             DisplayServerStatus = ini.INIReadValue(sectionName, "DisplayServerStatus", 1, INIFile) != 0;
         }
 
