@@ -139,7 +139,13 @@ namespace CyUSB
                 List<string> lines = new List<string>();
                 foreach (KeyValuePair<string, string> kv in values)
                     lines.Add(kv.Key + "=" + kv.Value);
-                File.WriteAllLines(m_strPath, lines.ToArray());
+                // Written aside and renamed over the file, so that a reader in another process
+                // never sees it half written.
+                File.WriteAllLines(m_strPath + ".new", lines.ToArray());
+                if (File.Exists(m_strPath))
+                    File.Replace(m_strPath + ".new", m_strPath, null);
+                else
+                    File.Move(m_strPath + ".new", m_strPath);
             }
         }
     }
