@@ -3,8 +3,8 @@
 # Needs a display (DISPLAY, e.g. Xvfb :99) for the windowed programs, and the build in bin/.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
-# The stand-in programs: stubs/bin, and the calibration server built into bin/ (WPciServer.exe).
-export PATH="$here/stubs/bin:$here/bin:$PATH"
+# The stand-in programs of stubs/bin.
+export PATH="$here/stubs/bin:$PATH"
 export MONO_IOMAP=all
 # Device Centre starts SI.exe as "<its folder>\SI.exe": the backslash hides the folder from Mono's
 # assembly search, so the programs' folder is named here.
