@@ -330,8 +330,9 @@ namespace CyUSB
         {
             if (IsInEndpoint(endpoint))
             {
+                // A read of nothing (a loopback of 0 bytes) completes with no answer queued.
                 if (m_Replies.Count == 0)
-                    return false;
+                    return len == 0;
                 byte[] reply = m_Replies.Dequeue();
                 len = Math.Min(len, reply.Length);
                 Array.Copy(reply, buf, len);
