@@ -78,7 +78,7 @@ namespace Tests
         {
             using (EdBench bench = new EdBench())
             {
-                bench.Devices.Bench("ed2.out.gain=1.002", "ed2.out.offset=0.003", "ed2.in.gain=0.998");
+                bench.Devices.Bench("ed2.out.gain=1.002", "ed2.out.offset=0.003", "ed2.in.gain=0.998", "ed2.aux.gain=0.995");
                 bench.Window.Get<ToolStripButton>("toolStripButtonStart").PerformClick();
                 Assert.True(TestPaths.WaitFor(() => bench.Window.Get<ToolStripButton>("toolStripButtonStart").Enabled, 120));
 
@@ -90,6 +90,8 @@ namespace Tests
                 Assert.Equal(1 / 1.002, i3.dGain, 6);
                 UnitCalibInfo m = data.MeasureVItemData[1, 0].ResultData.ResultData;
                 Assert.Equal(1 / 0.998, m.dGain, 6);
+                Assert.Equal(1 / 0.998, data.MeasureIItemData[3, 0].ResultData.ResultData.dGain, 6);
+                Assert.Equal(1 / 0.995, data.AuxInItemData.ResultData.ResultData.dGain, 6);
                 Assert.All(data.ControlVItemData[0].ReportData.Error, e => Assert.True(Math.Abs(e) < 1e-6));
                 Assert.NotEmpty(bench.Window.Get<NationalInstruments.UI.WindowsForms.ScatterGraph>("CalibGraph").Plots[0].GetPoints());
             }

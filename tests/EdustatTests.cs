@@ -127,11 +127,15 @@ namespace Tests
                     TreeView tree = (TreeView)form.Controls.Find("treeViewInspection", true)[0];
                     tree.Nodes["InspectionList"].Nodes["EEPRomTest"].Checked = true;
                     tree.Nodes["InspectionList"].Nodes["USBLBTest"].Checked = true;
-                    ((ToolStrip)form.Controls.Find("toolStripInspection", true)[0]).Items["toolStripButtonStart"].PerformClick();
+                    ToolStripItem start = ((ToolStrip)form.Controls.Find("toolStripInspection", true)[0]).Items["toolStripButtonStart"];
+                    start.PerformClick();
 
                     Assert.Equal("EEPROM Test - Pass", tree.Nodes["InspectionList"].Nodes["EEPRomTest"].Text);
                     Assert.Equal(before, devices.Memory(Serial, "eeprom.bin"));
+                    // Start stays off while the loopback test runs.
+                    Assert.False(start.Enabled);
                     Assert.True(TestPaths.WaitFor(() => tree.Nodes["InspectionList"].Nodes["USBLBTest"].Text == "USB Loopback Test - True : 500, False : 0", 120));
+                    Assert.True(TestPaths.WaitFor(() => start.Enabled));
 
                     ToolStrip bar = (ToolStrip)form.Controls.Find("toolStripInspection", true)[0];
                     bar.Items["toolStripButton1"].PerformClick();
@@ -143,21 +147,36 @@ namespace Tests
         }
 
         [Fact]
-        public void EepromTestFailsVerifyWhenTheDeviceIsGone()
+        public void EepromTestThatFailsVerifyRestoresTheMemory()
         {
             using (TestDevices devices = new TestDevices(ED2))
             {
                 USBDeviceList list;
                 Edustat ed = AttachedED2(devices, out list);
-                devices.List();
-                list.Refresh();
+                new EdustatDriver(ed.USBDevice).EEPROM_PageWrite(0, Enumerable.Range(1, 32).Select(i => (byte)i).ToArray());
+                byte[] before = devices.Memory(Serial, "eeprom.bin");
                 using (EdustatInspectionForm form = new EdustatInspectionForm(ed))
+                using (Timer stuck = new Timer { Interval = 10 })
                 {
                     form.Show();
                     TreeView tree = (TreeView)form.Controls.Find("treeViewInspection", true)[0];
                     tree.Nodes["InspectionList"].Nodes["EEPRomTest"].Checked = true;
+                    // Once the blank check begins, the memory's last byte stays at 0 after erasing.
+                    stuck.Tick += delegate
+                    {
+                        if (tree.Nodes["InspectionList"].Nodes["EEPRomTest"].Text != "EEPROM Test - Verify..")
+                            return;
+                        stuck.Stop();
+                        using (FileStream fs = new FileStream(devices.MemoryPath(Serial, "eeprom.bin"), FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+                        {
+                            fs.Seek(8191, SeekOrigin.Begin);
+                            fs.WriteByte(0);
+                        }
+                    };
+                    stuck.Start();
                     ((ToolStrip)form.Controls.Find("toolStripInspection", true)[0]).Items["toolStripButtonStart"].PerformClick();
                     Assert.Equal("EEPROM Test - Verify..Failed", tree.Nodes["InspectionList"].Nodes["EEPRomTest"].Text);
+                    Assert.Equal(before, devices.Memory(Serial, "eeprom.bin"));
                 }
             }
         }

@@ -18,6 +18,7 @@ namespace Tests
     {
         private const string ZSharp = "0x2393;0x20;ZS1B14060012;Z# Ver. 1.1;OBRITRA Z#;1";
         private const string FOX0 = "0x2393;0x100;FOXA14060003;FOX Ver. 1.0;OBRITRA FOX;0";
+        private const string FOX1 = "0x2393;0x100;FOXB14060003;FOX Ver. 1.0;OBRITRA FOX;1";
         private const string FOX2 = "0x2393;0x100;FOXC14060003;FOX Ver. 1.0;OBRITRA FOX;2";
         private const string SP2 = "0x2393;0x10;SP2A14060001;SP2 Ver. 1.0;OBRITRA SP2;1";
 
@@ -91,6 +92,7 @@ namespace Tests
         [Theory]
         [InlineData(ZSharp)]
         [InlineData(FOX0)]
+        [InlineData(FOX1)]
         [InlineData(FOX2)]
         public void FpgaFirmwareGoesToTheFpgaEeprom(string device)
         {
@@ -154,6 +156,9 @@ namespace Tests
                 byte[] boot = dc.Devices.Memory(Serial(device), "boot-eeprom.bin");
                 Assert.Equal("NEW123456789", Utf16(boot, offset + Offset(dscr, "SerialstringDescriptor") + 2, 12));
                 Assert.Equal(Convert.ToUInt16(device.Split(';')[1], 16), BitConverter.ToUInt16(boot, offset + 10));
+                // High-speed bulk endpoints take packets of 512 bytes at most.
+                for (int i = 0; i < 6; i++)
+                    Assert.True(BitConverter.ToUInt16(boot, offset + Offset(dscr, "HSendpointDescriptor") + i * 7 + 4) <= 512);
 
                 // Detached and attached again, the instrument enumerates with the serial written.
                 dc.Devices.List();
@@ -223,6 +228,11 @@ namespace Tests
                 dc.Handle("treeViewDevList_NodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(dc.Group("tvDevsIM").Nodes[0], MouseButtons.Left, 2, 0, 0));
                 Assert.True(TestPaths.WaitFor(() => File.ReadAllLines(log).Length == 2));
                 Assert.All(File.ReadAllLines(log), l => Assert.Equal("Z100 Navigator.exe", l.Trim()));
+
+                // Without the navigator installed, the menu starts nothing.
+                Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Obritra Lab\\Z100 Navigator");
+                dc.Handle("runZ100NavigatorToolStripMenuItem_Click");
+                Assert.Equal(2, File.ReadAllLines(log).Length);
             }
             Environment.SetEnvironmentVariable("STUB_LOG", null);
             File.Delete(log);

@@ -63,6 +63,7 @@ namespace Tests
             stShareMemoryEdustat readings = new stShareMemoryEdustat { Voltage = 3 };
             client.GetNormalData(ref readings);
             client.SendMessageToServer((int)ShareMemoryMessage.RUN_MM_RUN_SEQ);
+            client.SendMessageToClient((int)ShareMemoryMessage.RUN_SI);
             Assert.Equal(IntPtr.Zero, client.m_pHandle);
             Assert.Equal(3, readings.Voltage);
         }

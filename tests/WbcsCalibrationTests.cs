@@ -16,10 +16,13 @@ namespace Tests
     public class WbcsCalibrationTests
     {
         private const string Meter = "VISA;USB0::0x0957::0x0607::MY47000001::INSTR;Agilent Technologies,34410A,MY47000001,2.35";
+        // An instrument found before the meter.
+        private const string Supply = "VISA;GPIB0::5::INSTR;LAB,DC SUPPLY,0001,1.0";
 
         private sealed class Bench : IDisposable
         {
-            public readonly TestDevices Devices = new TestDevices(TestDevices.WC, Meter);
+            private const string SharedMemory = "/dev/shm/win32-Wbcs Shared Memory";
+            public readonly TestDevices Devices = new TestDevices(TestDevices.WC, Supply, Meter);
             public readonly CalibrationWindow Window;
             private readonly USBDeviceList m_List = new USBDeviceList(CyConst.DEVICES_CYUSB);
 
@@ -65,11 +68,16 @@ namespace Tests
 
             public void Dispose()
             {
-                // This process keeps its view of the server's memory: mark the server gone in it,
-                // as a server that ends does, so that the next window does not take it for live.
-                IntPtr map = Reflect.Get<IntPtr>(Get<object>("wServerIf"), "serverMap");
-                if (map != IntPtr.Zero)
-                    System.Runtime.InteropServices.Marshal.WriteInt32(map, 4, 0);
+                // This process keeps the server's memory open: mark the server gone in it, as a
+                // server that ends does, so that the next window does not take it for live.
+                if (File.Exists(SharedMemory))
+                {
+                    using (FileStream shm = new FileStream(SharedMemory, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+                    {
+                        shm.Seek(4, SeekOrigin.Begin);
+                        shm.Write(new byte[4], 0, 4);
+                    }
+                }
                 Process server = Get<Process>("m_ServerProcess");
                 Window.Dispose();
                 if (server != null && !server.HasExited)
@@ -116,7 +124,9 @@ namespace Tests
                 bench.Get<ToolStripButton>("toolStripButtonZoom").PerformClick();
                 Assert.Equal(NationalInstruments.UI.WindowsForms.GraphDefaultInteractionMode.ZoomAroundPoint, graph.InteractionModeDefault);
 
-                // the report: a sheet a channel from the template, each range's inspection
+                // the report: a sheet a channel from the template, each range's inspection; a block
+                // that fails leaves the blocks copied from it their own colours
+                data.ChannelData[0].m_IItemData[0].InspectInfo.TargetSpec = 0;
                 string report = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
                 File.Copy(Path.Combine(TestPaths.Root, "001_MyCyUSB", "Report", "Report-Basic.xlsx"), CalibrationWindow.Folder + "/Report/Report-Basic.xlsx", true);
                 Dialogs.AnswerFile(report);
@@ -127,6 +137,10 @@ namespace Tests
                     Assert.Equal("Voltage", sheet.Cell(2 + 3 * 11, 2).GetString());
                     Assert.Equal("Pass", sheet.Cell(5 + 3 * 11, 7).GetString());
                     Assert.Equal(3, book.Worksheets.Count);
+                    ClosedXML.Excel.IXLWorksheet first = book.Worksheet("Channel1");
+                    Assert.Equal("Fail", first.Cell(5, 7).GetString());
+                    Assert.Equal("Pass", first.Cell(5 + 11, 7).GetString());
+                    Assert.NotEqual(first.Cell(5, 7).Style.Fill.BackgroundColor, first.Cell(5 + 11, 7).Style.Fill.BackgroundColor);
                 }
                 File.Delete(report);
 
@@ -150,6 +164,35 @@ namespace Tests
                 WCalibItemData v = bench.Get<WCalibData>("m_WCalibData").ChannelData[0].m_VItemData[0];
                 Assert.True(v.ResultInfo.OutPass);
                 Assert.False(v.ResultInfo.InPass);
+            }
+        }
+
+        [Fact]
+        public void TheInputFitIsJudgedOnTheMeterReadings()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.Devices.Bench("server.out.gain=0.85");
+                bench.NewFile();
+                Assert.True(bench.Run());
+                Assert.True(bench.Get<WCalibData>("m_WCalibData").ChannelData[0].m_VItemData[0].ResultInfo.InPass);
+            }
+        }
+
+        [Fact]
+        public void AServerThatNeverAnswersLeavesTheWindowOpen()
+        {
+            using (TestDevices devices = new TestDevices(TestDevices.WC, Meter))
+            {
+                USBDeviceList list = new USBDeviceList(CyConst.DEVICES_CYUSB);
+                using (CalibrationWindow window = new CalibrationWindow("[WC]\nWPciServerPath=/bin/true\nLoadPreviousFile=0\n",
+                    () => new Calibration(CalibMode.WBCS, list[0] as CyUSBDevice)))
+                {
+                    Dialogs.AnswerMessage(DialogResult.Yes);
+                    window.Form.Show();
+                    Assert.False(window.Get<bool>("m_bWSConnected"));
+                    Assert.True(window.Get<bool>("m_bDVMConnected"));
+                }
             }
         }
 

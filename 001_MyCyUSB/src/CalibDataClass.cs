@@ -247,6 +247,8 @@ namespace MyCyUSB
 
             //DVM READ --> READ
             new MyLibrary.MyLib().CalibCalc(m_CalibInfoData.RealDVMValues, m_CalibInfoData.RealReadValues, nCalibPoint, out offset, out gain);
+            m_ResultData.InOffset   = offset;
+            m_ResultData.InGain     = gain;
         }
     }
 

@@ -86,6 +86,9 @@ namespace MyCyUSB
 					WCalibChannelData chinfo = m_CalibData.ChannelData[i];
 					ChCalibInfo chcalibinfo = tabControl.TabPages[i].Controls["chinfo"] as ChCalibInfo;
 					DataGridView dgv = chcalibinfo.Controls["dataGridViewCalibInfo"] as DataGridView;
+					// The tab got its handlers when it was created: a refill subscribes them once.
+					dgv.CellBeginEdit -= new DataGridViewCellCancelEventHandler(dgv_CellBeginEdit);
+					dgv.CellEndEdit -= new DataGridViewCellEventHandler(dgv_CellEndEdit);
 					dgv.CellBeginEdit += new DataGridViewCellCancelEventHandler(dgv_CellBeginEdit);
 					dgv.CellEndEdit += new DataGridViewCellEventHandler(dgv_CellEndEdit);
 

@@ -332,10 +332,10 @@ namespace MyCyUSB
             dataGridViewCheck.Rows.Add(1);
             nRow = dataGridViewCheck.Rows.Count - 1;
 
-            // The absolute difference is taken relative to the reference value and then scaled by
-            // 0.1. For example, ref 2.0 and data 1.9 gives 0.1 * 0.1 / 2.0 = 0.005, which is a
-            // pass against the 0.1 limit. A reference of zero makes the division non-finite.
-            double dErr = Math.Abs(m_dCheckRefData[nChNo, nBitIdx] - m_dCheckData[nChNo, nBitIdx]) * 0.1 / m_dCheckRefData[nChNo, nBitIdx];
+            // The absolute difference relative to the reference value's size. For example, ref 2.0
+            // and data 1.9 gives 0.1 / 2.0 = 0.05, which is a pass against the 0.1 limit. A
+            // reference of zero makes the division non-finite.
+            double dErr = Math.Abs(m_dCheckRefData[nChNo, nBitIdx] - m_dCheckData[nChNo, nBitIdx]) / Math.Abs(m_dCheckRefData[nChNo, nBitIdx]);
             string sResult = (dErr <= 0.1) ? "Pass" : "Fail";
 
 
@@ -408,15 +408,14 @@ namespace MyCyUSB
             {
                 for (int i = 0; i < result.Length; i++)
                 {
-                    // The loop breaks after the first address whatever the identity check returns.
-                    // Only the first scanned device is ever opened and tried.
+                    // Each scanned address is opened and tried until one answers as a 34410.
                     Dvm.Open(result[i]);
                     string sIDN = Dvm.GetIDN();
                     if (sIDN.Contains("34410"))
                     {
                         m_bDVMConnected = true;
+                        break;
                     }
-                    break;
                 }
                 agilent34410AToolStripMenuItem.Checked = m_bDVMConnected;
             }
@@ -482,14 +481,19 @@ namespace MyCyUSB
             timerStatus.Enabled = m_INIData.DisplayServerStatus;
         }
 
+        private bool m_bStatusPolling;
+
         /// <summary>
         /// Polls the server for each channel's status. A node is repainted and its text updated
         /// only when the status has changed since the last tick.
         /// </summary>
         private void timerStatus_Tick(object sender, EventArgs e)
         {
+            // A tick that DoEvents lets in while the channels are polled waits for the next one.
+            if (m_bStatusPolling) return;
             if (m_bWSConnected && m_FileOpenStatus != FileOpenStatus.NotOpened)
             {
+                m_bStatusPolling = true;
                 for (int i = 0; i < treeViewCalibList.Nodes["Node0"].Nodes.Count; i++)
                 {
                     TestStatus status;
@@ -520,14 +524,17 @@ namespace MyCyUSB
                                 }
 
                                 break;
-
+                            default:
+                                treeViewCalibList.Nodes["Node0"].Nodes[i].ForeColor = Color.Empty;
+                                break;
                         }
                         treeViewCalibList.Nodes["Node0"].Nodes[i].Text = "Channel" + i.ToString() + " - " + status.ToString();
                     }
                     // Keeps the UI responsive while each channel is polled. It can also let other
-                    // events, including this timer, run in the middle of the loop.
+                    // events run in the middle of the loop.
                     Application.DoEvents();
                 }
+                m_bStatusPolling = false;
             }
         }
 
@@ -718,11 +725,11 @@ namespace MyCyUSB
             if (!FileSaveCheckV2())
             {
                 e.Cancel = true;
+                return;
             }
 
             // The connection flag is recomputed from the device handle, so the calibration disable
-            // call is sent only when a USB device is present. This runs even if the close was
-            // cancelled above.
+            // call is sent only when a USB device is present.
             m_bEDConnected = (m_Edustat.USBDevice == null) ? false : true;
             if (m_bEDConnected)
             {

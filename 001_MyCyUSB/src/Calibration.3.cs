@@ -46,7 +46,7 @@ namespace MyCyUSB
             saveFileDialog.AddExtension = true;
             saveFileDialog.DefaultExt = "xls";
 
-            openFileDialog.Filter = "Report files (*.xls)|*.xls";
+            saveFileDialog.Filter = "Report files (*.xls)|*.xls";
 
             //////////////////////////////////////////////////////////////////////////
             //<!-- Save File
@@ -98,6 +98,8 @@ namespace MyCyUSB
                 toolStripProgressBar.Visible = true;
                 //-->
 
+                // The window takes no input while the report is made from its data.
+                this.Enabled = false;
                 for (int i = 0; i < m_WCalibData.ChannelCount; i++)
                 {
                     int index = 0;
@@ -163,6 +165,13 @@ namespace MyCyUSB
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x000000FF;
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00FFFFFF;
                             }
+                            else
+                            {
+                                // A passing cell gets its own colours: its block may be a copy of one
+                                // already filled.
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x00FFFFFF;
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00000000;
+                            }
                         }
 
                         // index counts sections on this sheet across the current, voltage and aux
@@ -210,6 +219,11 @@ namespace MyCyUSB
                             {
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x000000FF;
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00FFFFFF;
+                            }
+                            else
+                            {
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x00FFFFFF;
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00000000;
                             }
                         }
 
@@ -263,6 +277,11 @@ namespace MyCyUSB
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x000000FF;
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00FFFFFF;
                             }
+                            else
+                            {
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x00FFFFFF;
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00000000;
+                            }
                         }
 
                         index++;
@@ -313,6 +332,11 @@ namespace MyCyUSB
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x000000FF;
                                 anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00FFFFFF;
                             }
+                            else
+                            {
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Interior.Color = 0x00FFFFFF;
+                                anyrange.get_Range(anyrange[5 + k + index * 11, 7], anyrange[5 + k + index * 11, 7]).Font.Color = 0x00000000;
+                            }
                         }
 
                         index++;
@@ -321,13 +345,13 @@ namespace MyCyUSB
                     //<!-- Progress Bar
                     toolStripProgressBar.PerformStep();
                     // This lets the form repaint the progress bar between channels, because the
-                    // Excel calls block the UI thread. It also lets other UI events run in the
-                    // middle of the report.
+                    // Excel calls block the UI thread.
                     System.Windows.Forms.Application.DoEvents();
                     //-->
 
                     nSheetNo++;
                 }
+                this.Enabled = true;
 
                 //<!-- Progress Bar
                 toolStripProgressBar.Value = toolStripProgressBar.Maximum;

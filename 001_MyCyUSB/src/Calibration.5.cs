@@ -178,15 +178,32 @@ namespace MyCyUSB
                                         // Insert Calib Start
                                         #endregion
                                         break;
-                                    // For MEASURE GAL, only the calibrator mode is set. The state
-                                    // is not changed, so it stays Init, and no control init, graph
-                                    // setup or list header happens for this item on this tick.
                                     case (EdustatCalibItemData.CalibItemMode.GAL):
                                         #region case (CalibItemData.CalibItemMode.GAL)
                                         if (calibCtrl.CurrentCalibMode != WCalibCtrl.CalibMode.Current)
                                         {
                                             calibCtrl.SelectMode(WCalibCtrl.CalibMode.Current);
                                         }
+                                        // Mode byte 3 follows byte 2 of the voltage measurement.
+                                        m_Edustat.Calib_InitCtrl((byte)3, m_EustatCalibItem.RangeIndex, m_EustatCalibItem.FilterIndex, true);
+                                        m_Edustat.Calib_SetCtrlVal(0);
+                                        m_Edustat.Calib_EnableCell(true, true);
+
+                                        m_CalibStatusED = CalibStatusED.Control;
+
+                                        m_FormatStringUnit = new NationalInstruments.UI.FormatString(NationalInstruments.UI.FormatStringMode.Engineering, "S4'A'");
+
+                                        CalibGraph.ClearData();
+                                        CalibGraph.XAxes[0].MajorDivisions.LabelFormat = new NationalInstruments.UI.FormatString(NationalInstruments.UI.FormatStringMode.Engineering, "S'A'");
+                                        CalibGraph.YAxes[0].MajorDivisions.LabelFormat = new NationalInstruments.UI.FormatString(NationalInstruments.UI.FormatStringMode.Engineering, "S'A'");
+                                        CalibGraph.XAxes[0].Range = new NationalInstruments.UI.Range(-m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] - m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] / 10,
+                                                                                               m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] + m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] / 10);
+                                        CalibGraph.YAxes[0].Range = new NationalInstruments.UI.Range(-m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] - m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] / 10,
+                                                                                                   m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] + m_EustatCalibItem.IRangeVal[m_EustatCalibItem.RangeIndex.irange] / 10);
+
+                                        listBoxRes.Items.Clear();
+                                        listBoxRes.Items.Add("[MEASURE-CURRENT-" + m_CurrentCalibNode.Text + "] - Calibrating");
+                                        listBoxRes.Items.Add("----------------------------------------------------");
                                         break;
                                     #endregion
                                 }
@@ -210,14 +227,21 @@ namespace MyCyUSB
                                 m_CalibStatusED = CalibStatusED.Control;
                                 #endregion
                                 break;
-                            // For AUXIN, the calibrator is reset when any channel is selected. The
-                            // state is not changed here, so it stays Init on this tick.
+                            // For AUXIN, the calibrator is reset when any channel is selected, and
+                            // the external output drives the aux input.
                             case (EdustatCalibItemData.CalibItemType.AUXIN):
                                 #region case (CalibItemData.CalibItemType.AUXIN)
                                 if (calibCtrl.CurrentChannel != -1)
                                 {
                                     calibCtrl.Init();
                                 }
+                                m_Edustat.Calib_InitCtrl((byte)4, true);
+                                m_Edustat.Calib_SetCtrlVal(0);
+
+                                m_CalibStatusED = CalibStatusED.Control;
+
+                                m_FormatStringUnit = new NationalInstruments.UI.FormatString(NationalInstruments.UI.FormatStringMode.Engineering, "S4'V'");
+                                CalibGraph.ClearData();
                                 break;
                                 #endregion
                         }
@@ -291,7 +315,7 @@ namespace MyCyUSB
 
                     stCalibData stResultData;
                     // All fields of the struct are zeroed. This matters for paths that never call
-                    // Calib_ReadData, such as AUXIN, where dAuxVoltage stays 0.0 here.
+                    // Calib_ReadData.
                     stResultData.dVoltage = stResultData.dCurrent = stResultData.dAuxVoltage = stResultData.dTemperature = 0.0;
 
                     switch (m_EustatCalibItem.ItemType)
@@ -350,6 +374,7 @@ namespace MyCyUSB
                             break;
                         case (EdustatCalibItemData.CalibItemType.AUXIN):
                             #region case (EdustatCalibItemData.CalibItemType.AUXIN)
+                            m_Edustat.Calib_ReadData(out stResultData);
                             m_EustatCalibItem.ResultData.DVMValue[m_EustatCalibItem.CalibPointIndex] = Convert.ToDouble(Dvm.ReadVoltDC()) * -1;
                             m_EustatCalibItem.ResultData.ReadValue[m_EustatCalibItem.CalibPointIndex] = stResultData.dAuxVoltage;
 

@@ -262,19 +262,19 @@ namespace MyCyUSB
                             for (int i = 0; i < this.m_WCalibData.CalibPoint; i++)
                             {
                                 dtmp[i] = this.m_ItemData.CalibInfo.RealControlValues[i] * this.m_dOutGain - this.m_dOutOffset;
-                                dfit[i] = this.m_ItemData.CalibInfo.RealControlValues[i] * this.m_dInGain - this.m_dInOffset;
+                                dfit[i] = this.m_ItemData.CalibInfo.RealDVMValues[i] * this.m_dInGain - this.m_dInOffset;
                             }
                             CalibGraph.Plots[0].PlotXY(this.m_ItemData.CalibInfo.RealControlValues, dtmp, 0, this.m_WCalibData.CalibPoint);
-                            CalibGraph.Plots[1].PlotXY(this.m_ItemData.CalibInfo.RealControlValues, dfit, 0, this.m_WCalibData.CalibPoint);
+                            CalibGraph.Plots[1].PlotXY(this.m_ItemData.CalibInfo.RealDVMValues, dfit, 0, this.m_WCalibData.CalibPoint);
                             break;
                         case eItemType.Voltage:
                             for (int i = 0; i < this.m_WCalibData.CalibPoint; i++)
                             {
                                 dtmp[i] = this.m_ItemData.CalibInfo.RealControlValues[i] * this.m_dOutGain - this.m_dOutOffset;
-                                dfit[i] = this.m_ItemData.CalibInfo.RealControlValues[i] * this.m_dInGain - this.m_dInOffset;
+                                dfit[i] = this.m_ItemData.CalibInfo.RealDVMValues[i] * this.m_dInGain - this.m_dInOffset;
                             }
                             CalibGraph.Plots[0].PlotXY(this.m_ItemData.CalibInfo.RealControlValues, dtmp, 0, this.m_WCalibData.CalibPoint);
-                            CalibGraph.Plots[1].PlotXY(this.m_ItemData.CalibInfo.RealControlValues, dfit, 0, this.m_WCalibData.CalibPoint);
+                            CalibGraph.Plots[1].PlotXY(this.m_ItemData.CalibInfo.RealDVMValues, dfit, 0, this.m_WCalibData.CalibPoint);
                             break;
                         case eItemType.AuxVoltage:
                             for (int i = 0; i < this.m_WCalibData.CalibPoint; i++)

@@ -98,12 +98,14 @@ namespace MyCyUSB
                 MessageBox.Show("Cannot open the \"" + m_INIData.WPciServerPath + "\"", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
               }           
-              // Retries until the started server accepts the connection. DoEvents keeps the form
-              // pumping messages meanwhile. No retry limit or timeout is applied.
+              // Retries until the started server accepts the connection, while it runs, for up to
+              // 30 seconds. DoEvents keeps the form pumping messages meanwhile.
+              DateTime dtStart = DateTime.Now;
               do {
                 m_bWSConnected = wServerIf.ConnectServer(this.Handle);
                 Application.DoEvents();
-              } while (!m_bWSConnected);            
+                System.Threading.Thread.Sleep(10);
+              } while (!m_bWSConnected && !m_ServerProcess.HasExited && (DateTime.Now - dtStart).TotalSeconds < 30);            
             }
           }
 

@@ -293,6 +293,10 @@ namespace MyCyUSB
             // The reply is expected as a header followed by rlength data bytes.
             prBuf = new byte[size];
             retCode = m_cyDevice.EndPoints[2].XferData(ref prBuf, ref size) ? (byte)(0x00) : (byte)(0x01);
+            if (retCode != 0x00)
+            {
+                return retCode;
+            }
             // Set the packet
             pInBuf = Marshal.AllocHGlobal(length);
             // XferData sets size to the byte count actually received, so only that many reply
@@ -397,7 +401,7 @@ namespace MyCyUSB
             byte[] wdata = new byte[length];
             Marshal.Copy(prInBuf, wdata, 0, length);
             Marshal.FreeHGlobal(prInBuf);
-            ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
+            retCode = ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
 
             return retCode;
         }
@@ -433,7 +437,7 @@ namespace MyCyUSB
             // Execute
             length = Marshal.SizeOf(eepPkt.pktHead) + (int)eepPkt.pktHead.usize;
             rdata = new byte[_size];
-            ReqRead(CMD_CTRL_EEPROM, (UInt16)rlength, wdata, (UInt16)length, rdata);
+            retCode = ReqRead(CMD_CTRL_EEPROM, (UInt16)rlength, wdata, (UInt16)length, rdata);
             // Copy from the read byte array to structure packet
             prOutBuf = Marshal.AllocHGlobal(_size);
             Marshal.Copy(rdata, 0, prOutBuf, _size);
@@ -474,7 +478,7 @@ namespace MyCyUSB
             Marshal.Copy(prInBuf, wdata, 0, length);
             Marshal.FreeHGlobal(prInBuf);
             // Execute
-            ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
+            retCode = ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
 
             return retCode;
         }
@@ -511,7 +515,7 @@ namespace MyCyUSB
             Marshal.Copy(prInBuf, wdata, 0, length);
             Marshal.FreeHGlobal(prInBuf);
             // Execute
-            ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
+            retCode = ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
 
             return retCode;
         }
@@ -542,7 +546,7 @@ namespace MyCyUSB
             Marshal.Copy(prInBuf, wdata, 0, length);
             Marshal.FreeHGlobal(prInBuf);
             // Execute
-            ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
+            retCode = ReqWrite(CMD_CTRL_EEPROM, (UInt16)length, wdata);
 
             return retCode;
         }
@@ -601,7 +605,7 @@ namespace MyCyUSB
             // Execute
             length = Marshal.SizeOf(flashPkt.pktHead) + (int)flashPkt.pktHead.usize;
             rdata = new byte[_size];
-            ReqRead(CMD_CTRL_FLASH, (UInt16)rlength, wdata, (UInt16)length, rdata);
+            retCode = ReqRead(CMD_CTRL_FLASH, (UInt16)rlength, wdata, (UInt16)length, rdata);
             // Copy from the read byte array to structure packet
             prOutBuf = Marshal.AllocHGlobal(_size);
             Marshal.Copy(rdata, 0, prOutBuf, _size);

@@ -34,6 +34,8 @@ namespace MyCyUSB
         
         private void toolStripButtonStart_Click(object sender, EventArgs e)
         {
+            // Start stays off until the tests end: the EEPROM test pumps messages while it runs.
+            toolStripButtonStart.Enabled = false;
             if (treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Checked)
             {
                 EEPRomTest();
@@ -42,6 +44,7 @@ namespace MyCyUSB
             {
                 backgroundWorkerInspection.RunWorkerAsync();
             }
+            toolStripButtonStart.Enabled = !backgroundWorkerInspection.IsBusy;
         }
         
         /// <summary>
@@ -195,15 +198,15 @@ namespace MyCyUSB
 
                 i -= j; // decrease remain data length
                 k += j; // next address
-                // The verdict is shown only after the last chunk. A failure returns here, so none
-                // of the later steps run.
+                // The verdict is shown only after the last chunk. A failure goes straight to the
+                // restore.
                 if (i == 0)
                 {
                     str = (bPass == true) ? "EEPROM Test - Verify..OK" : "EEPROM Test - Verify..Failed";
                     treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
                     if (bPass == false)
                     {
-                        return;
+                        goto Restore;
                     }
                 }
                 Application.DoEvents();
@@ -269,7 +272,7 @@ namespace MyCyUSB
                     treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
                     if (bPass == false)
                     {
-                        return;
+                        goto Restore;
                     }
                 }
                 Application.DoEvents();
@@ -277,6 +280,7 @@ namespace MyCyUSB
             System.Threading.Thread.Sleep(2000);
 
             // restore
+        Restore:
             erasedAddress = 0;
             while (erasedAddress <= 8192)
             {
@@ -301,7 +305,7 @@ namespace MyCyUSB
             System.Threading.Thread.Sleep(2000);
 
             // Done
-            str = "EEPROM Test - Pass";
+            str = (bPass == true) ? "EEPROM Test - Pass" : "EEPROM Test - Verify..Failed";
             treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
         }
 
@@ -354,6 +358,7 @@ namespace MyCyUSB
 
         private void backgroundWorkerInspection_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            toolStripButtonStart.Enabled = true;
             // Only a communication error changes the node text here. Pass and fail counts stay as
             // last reported.
             bool isSucceeded = (bool)e.Result;

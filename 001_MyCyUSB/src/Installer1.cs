@@ -78,6 +78,7 @@ namespace MyCyUSB
                 // the registry AppName appended directly, so instdir must end with a path
                 // separator.
                 string registryvalue121 = Context.Parameters["instdir"] + value121.GetValue("AppName");
+                value121.Close();
                 MyLibrary.MicrosoftFunc ms = new MyLibrary.MicrosoftFunc();
                 ms.SetStartup("Device Centre", registryvalue121, true);
             }
@@ -89,6 +90,7 @@ namespace MyCyUSB
                 Microsoft.Win32.RegistryKey rk121 = Microsoft.Win32.Registry.LocalMachine;
                 Microsoft.Win32.RegistryKey value1212 = rk121.OpenSubKey(folder121);
                 string registryvalue1212 = Context.Parameters["instdir"] + value1212.GetValue("AppName");
+                value1212.Close();
 
                 try
                 {
@@ -115,6 +117,7 @@ namespace MyCyUSB
             // The startup entry is removed using the same path rule as at install, so instdir and
             // AppName must match what was used then.
             string registryvalue121 = Context.Parameters["instdir"] + value121.GetValue("AppName");
+            value121.Close();
             MyLibrary.MicrosoftFunc ms  = new MyLibrary.MicrosoftFunc();
             ms.SetStartup("Device Centre", registryvalue121, false);
         }

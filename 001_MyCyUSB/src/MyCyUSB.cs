@@ -653,6 +653,7 @@ namespace MyCyUSB
 
                         Marshal.StructureToPtr(usbdscr.usbdscr, ptr, true);
                         Marshal.Copy(ptr, buf, 0, nSize);
+                        Marshal.FreeHGlobal(ptr);
                         fs.Seek(0x8c, SeekOrigin.Begin);
                         fs.Write(buf, 0, nSize);
 
@@ -690,6 +691,7 @@ namespace MyCyUSB
 
                         Marshal.StructureToPtr(usbdscr.usbdscr, ptr, true);
                         Marshal.Copy(ptr, buf, 0, nSize);
+                        Marshal.FreeHGlobal(ptr);
                         fs.Seek(0x8c, SeekOrigin.Begin);
                         fs.Write(buf, 0, nSize);
 
@@ -782,6 +784,7 @@ namespace MyCyUSB
                                 tsslabelStatus.Text = "Update succeeded";
                                 EnableControl(true);
                                 return;
+                            case 0x01:
                             case 0x02:
                                 fx = new Fox();
                                 fx.UsbDevice = myDevice;
@@ -1104,7 +1107,8 @@ namespace MyCyUSB
             uint dwRtn = (uint)mylib.IsInstalledDriver(infPath);
             if (dwRtn != 0)
             {
-                if (MessageBox.Show("Do you want to install the drivers? It will take several minutes.", "Information", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+                if (MessageBox.Show("Do you want to install the drivers? It will take several minutes.", "Information", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes
+                    && mylib.InstallDriver(infPath, 0) == 0)
                 {
                     MessageBox.Show("Successfully installed!", "Information", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
@@ -1805,7 +1809,7 @@ namespace MyCyUSB
                     Application.DoEvents();
                     toolStripProgressBarStatus.PerformStep();
                 }
-                m_Edustat.FlashRom_Lock(0, (uint)rdLength);
+                m_Edustat.FlashRom_Lock(0, (uint)nPos);
                 m_Edustat.FlashRom_SetGPNVM();
                 tsslabelStatus.Visible = false;
                 toolStripProgressBarStatus.Visible = false;
@@ -1936,6 +1940,8 @@ namespace MyCyUSB
 
         private void request_DownloadProgressChanged(object sender, System.Net.DownloadProgressChangedEventArgs e)
         {
+            // A firmware update before may have left another maximum: the download counts in percent.
+            toolStripProgressBarStatus.Maximum = 100;
             toolStripProgressBarStatus.Value = Convert.ToInt32((Convert.ToDouble(e.BytesReceived) / Convert.ToDouble(m_lFileSize)) * 100);
         }
 
@@ -2262,10 +2268,15 @@ namespace MyCyUSB
             if (dev == null) return;
             string strSubKey = "SOFTWARE\\Obritra Lab\\Z100 Navigator";
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(strSubKey);
+            // Without the navigator installed there is nothing to start.
+            if (key == null) return;
             string strPath = key.GetValue("LastVersion") as string;
+            key.Close();
             strSubKey += "\\" + strPath;
             key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(strSubKey);
+            if (key == null) return;
             strPath = key.GetValue("InstallDir") as string;
+            key.Close();
             strPath += "Z100 Navigator.exe";
             System.Diagnostics.Process.Start(strPath);
         }

@@ -167,7 +167,7 @@ namespace MyCyUSB
                         case 4:
                             {
                                 usbdscr.HSendpointDescriptor[i].bEndpointAddress = 0x86;
-                                usbdscr.HSendpointDescriptor[i].wMaxPacketSize = 1024;
+                                usbdscr.HSendpointDescriptor[i].wMaxPacketSize = 512;
                             }; break;
                         case 5:
                             {
@@ -397,7 +397,7 @@ namespace MyCyUSB
                         case 4:
                             {
                                 usbdscr_sp2.HSendpointDescriptor[i].bEndpointAddress = 0x86;
-                                usbdscr_sp2.HSendpointDescriptor[i].wMaxPacketSize = 1024;
+                                usbdscr_sp2.HSendpointDescriptor[i].wMaxPacketSize = 512;
                             }; break;
                         case 5:
                             {

@@ -619,6 +619,7 @@ namespace MyCyUSB
                 // The mirror image of the current-range offset. With a max of 10, a stored offset
                 // of 32768 gives 10 - 32768 x 20 / 65536 = 0.
                 CItem.cCalibRes.dOutOffset = low2 - (full2 / COD) * dataCFG.cInfo[ch].cIVFrame[5].dOutOfs;
+                CItem.cCalibRes.dOutGain = -1.0 * full2 / COD * dataCFG.cInfo[ch].cIVFrame[5].dOutGain;
 
                 // Aux item 0 maps to VT frame 0 and item 1 to VT frame 1. Both use the same
                 // negated offset and gain scaling as the voltage input.
@@ -675,8 +676,8 @@ namespace MyCyUSB
                     dataCFG.cInfo[ch].cIVFrame[n].dOutMin = CItem1.OutputMinValue + (CItem1.OutputMinValue * CItem1.ExtRatio);
 
 
-                    double full = CItem1.InputMaxValue * 2.0;
-                    double low = CItem1.InputMaxValue;
+                    double full = dataCFG.cInfo[ch].cIVFrame[n].dInMax * 2.0;
+                    double low = dataCFG.cInfo[ch].cIVFrame[n].dInMax;
 
                     // This value is the offset expressed in counts, but the input-offset frame
                     // stores the raw offset instead.
@@ -687,8 +688,8 @@ namespace MyCyUSB
                     // 10.
                     dataCFG.cInfo[ch].cIVFrame[n].dInGain = (full / COD * CItem1.cCalibRes.dInGain);
 
-                    full = CItem1.OutputMaxValue * 2.0;
-                    low = CItem1.OutputMaxValue;
+                    full = dataCFG.cInfo[ch].cIVFrame[n].dOutMax * 2.0;
+                    low = dataCFG.cInfo[ch].cIVFrame[n].dOutMax;
                     dat = ((CItem1.cCalibRes.dOutOffset + low) * COD / full) - (low * COD / full);
                     // Re-centres the output offset on mid-scale. An offset of 0 with a max of 10
                     // gives 32768, and each unit adds 3276.8 counts.
@@ -705,13 +706,13 @@ namespace MyCyUSB
                 dataCFG.cInfo[ch].cIVFrame[5].dOutMax = CItem.OutputMaxValue + (CItem.OutputMaxValue * CItem.ExtRatio);
                 dataCFG.cInfo[ch].cIVFrame[5].dOutMin = CItem.OutputMinValue + (CItem.OutputMinValue * CItem.ExtRatio);
 
-                double full1 = CItem.InputMaxValue * 2.0;
-                double low1 = CItem.InputMaxValue;
+                double full1 = dataCFG.cInfo[ch].cIVFrame[5].dInMax * 2.0;
+                double low1 = dataCFG.cInfo[ch].cIVFrame[5].dInMax;
                 double dat1 = ((CItem.cCalibRes.dInOffset + low1) * COD / full1) - (low1 * COD / full1);
                 dataCFG.cInfo[ch].cIVFrame[5].dInOfs = CItem.cCalibRes.dInOffset * (-1.0);
                 dataCFG.cInfo[ch].cIVFrame[5].dInGain = -1.0 * full1 / COD * CItem.cCalibRes.dInGain;
-                double full2 = CItem.OutputMaxValue * 2.0;
-                double low2 = CItem.OutputMaxValue;
+                double full2 = dataCFG.cInfo[ch].cIVFrame[5].dOutMax * 2.0;
+                double low2 = dataCFG.cInfo[ch].cIVFrame[5].dOutMax;
                 double dat2 = ((CItem.cCalibRes.dOutOffset + low2) * COD / full2) - (low2 * COD / full2);
                 // Subtracts the count offset, matching the low2 - ... form used on import.
                 dataCFG.cInfo[ch].cIVFrame[5].dOutOfs = low2 * COD / full2 - dat2;

@@ -129,6 +129,7 @@ namespace MyCyUSB
 
             m_nCalibPoint = 4;
             m_nInspectPoint = 6;
+            m_strMemo = "";
 
             m_CalibChannelData = new WCalibChannelData[MAX_CHANNEL_COUNT];
             for(int ch = 0; ch < MAX_CHANNEL_COUNT; ch++)

@@ -23,6 +23,8 @@ namespace MyCyUSB
                                         UInt32 dwNumberOfBytesToMap);
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool UnmapViewOfFile(IntPtr hFileMappingObject);
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr hObject);
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         public static extern int PostMessage(
             IntPtr hwnd,
@@ -106,7 +108,9 @@ namespace MyCyUSB
         {
             if (serverHandle != IntPtr.Zero)
             {
-                UnmapViewOfFile(serverHandle);
+                UnmapViewOfFile(serverMap);
+                serverMap = IntPtr.Zero;
+                CloseHandle(serverHandle);
                 serverHandle = IntPtr.Zero;
             }
             if (serverHWnd != IntPtr.Zero)
@@ -140,17 +144,17 @@ namespace MyCyUSB
             if (connectFlag == false)
                 return true;
 
-            // The requested item, range and channel are stored before the status check, so a
-            // refused start still counts as connected and a repeat call with the same values
-            // returns true without posting.
+            // The channel's status is read from the server now. A refused start stores nothing,
+            // so a repeat call with the same values asks again.
+            TestStatus status = GetChannelStatus(Chno);
+            if (status == TestStatus.Test)
+                return false;
+            if (status == TestStatus.Reserve)
+                return false;
+
             calibItem = CalibItem;
             calibRange = CalibRange;
             channelNo = Chno;
-
-            if (smHead.sm[Chno].testStatus == TestStatus.Test)
-                return false;
-            if (smHead.sm[Chno].testStatus == TestStatus.Reserve)
-                return false;
 
             calibInfo.lParam = 0;
             calibInfo.chNo = 0;
@@ -223,8 +227,8 @@ namespace MyCyUSB
             msg.calibInfo = 0;
             msg.value = 0;
 
-            // There is no connection check here, so with no channel open a channel number of -1 is
-            // posted and chNo becomes 0xFF.
+            if (channelNo == -1) return;                    //未接続
+
             msg.chNo = (byte)channelNo;                          //キャリブレーションするチャネル番号 
             //キャリブレーションするデータアイテム指定
             msg.calibInfo = 0;

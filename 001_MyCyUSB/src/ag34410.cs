@@ -63,6 +63,12 @@ namespace MyCyUSB
 			/* If the opened reource is something other that message-based, like register-based or event-based, we cannot talk with it,
 			 so lets cleanup and send a nice message */
 
+            // A session opened before is closed first.
+            if (mbSession != null)
+            {
+                mbSession.Dispose();
+                mbSession = null;
+            }
             try
             {
                 // A resource that is not message-based makes this cast throw InvalidCastException.
@@ -72,7 +78,7 @@ namespace MyCyUSB
             catch (System.DllNotFoundException)
             {
                 MessageBox.Show("The VISA driver library cannot be found");
-
+                return false;
             }
             catch (NationalInstruments.VisaNS.VisaException)
             {

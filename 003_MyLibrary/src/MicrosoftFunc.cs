@@ -77,10 +77,15 @@ namespace MyLibrary
                     regWinStartMenuKey.SetValue(strAppName, strExcutablePath);
                     regWinStartMenuKey.Close();
                 }
+                else
+                {
+                    regWinStartMenuKey.Close();
+                }
             }
             else // 당연히 시작프로그램 리스트에서 삭제
             {               
                 // DeleteValue with false does not throw when the entry is absent.
+                regWinStartMenuKey.Close();
                 regWinStartMenuKey = Registry.LocalMachine.OpenSubKey(Rpath, true);
                 regWinStartMenuKey.DeleteValue(strAppName, false);
                 regWinStartMenuKey.Close();

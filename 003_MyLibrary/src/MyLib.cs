@@ -173,19 +173,19 @@ namespace MyLibrary
         /// Signatures must match the native exports exactly; a mismatch corrupts the stack rather
         /// than failing cleanly.
         /// </summary>
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int DriverPackageGetPathW([MarshalAs(UnmanagedType.LPTStr)] string DriverPackageInfPath,
             [MarshalAs(UnmanagedType.LPTStr)] string pDestInfPath, out int pNumOfChars);
 
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int DriverPackageInstallW([MarshalAs(UnmanagedType.LPTStr)] string DriverPackageInfPath,
             int Flags, int pInstallerInfo, out bool pNeedReboot);
 
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int DriverPackagePreinstallW([MarshalAs(UnmanagedType.LPTStr)] string DriverPackageInfPath,
             int Flags);
 
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int DriverPackageUninstallW([MarshalAs(UnmanagedType.LPTStr)] string DriverPackageInfPath,
             int Flags, int pInstallerInfo, out bool pNeedReboot);
 

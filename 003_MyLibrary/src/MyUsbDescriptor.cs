@@ -88,7 +88,7 @@ namespace MyLibrary
             m_EDUsbDescriptor.stringDescriptorLangID.bLength = 4;
             m_EDUsbDescriptor.stringDescriptorLangID.bDescriptorType = 0x03;
             m_EDUsbDescriptor.stringDescriptorLangID.cString = new ushort[128];
-            m_EDUsbDescriptor.stringDescriptorLangID.cString[0] = 0x0904;
+            m_EDUsbDescriptor.stringDescriptorLangID.cString[0] = 0x0409;
 
             char[] cManufacturer = "OBRITRA LAB".ToCharArray();
             char[] cProduct = new char[] { 'E', 'D', '2', ' ', 'V', 'e', 'r', '.', ' ', '1', '.', '0', '.', '0', '.', '0' };

@@ -25,15 +25,15 @@ namespace MyLibrary
 
             if (bCreate == true)
             {
-                // The invalid file handle is not passed here, so whether the mapping is page-file
-                // backed depends on how IntPtr.Zero is treated by the call.
-                m_pHandle = CreateFileMapping(IntPtr.Zero, IntPtr.Zero, FileMapProtection.PageReadWrite, 0, MemAllocSize, strName);
+                // The invalid file handle asks for a mapping backed by the page file.
+                m_pHandle = CreateFileMapping(new IntPtr(-1), IntPtr.Zero, FileMapProtection.PageReadWrite, 0, MemAllocSize, strName);
 
                 if (m_pHandle != IntPtr.Zero)
                 {
                     // A byte count of zero maps the whole mapping, which is exactly one
                     // stShareMemoryEdustat.
-                    pShareMemoryEdustat = (stShareMemoryEdustat*)MapViewOfFile(m_pHandle, FileRights.ReadWrite, 0, 0, 0);
+                    m_pMapAddr = MapViewOfFile(m_pHandle, FileRights.ReadWrite, 0, 0, 0);
+                    pShareMemoryEdustat = (stShareMemoryEdustat*)m_pMapAddr;
                     pShareMemoryEdustat->pServerHandle = pHandle;
                 }
             }
@@ -45,7 +45,8 @@ namespace MyLibrary
 
                 if (m_pHandle != IntPtr.Zero)
                 {
-                    pShareMemoryEdustat = (stShareMemoryEdustat*)MapViewOfFile(m_pHandle, FileRights.ReadWrite, 0, 0, 0);
+                    m_pMapAddr = MapViewOfFile(m_pHandle, FileRights.ReadWrite, 0, 0, 0);
+                    pShareMemoryEdustat = (stShareMemoryEdustat*)m_pMapAddr;
                     pShareMemoryEdustat->pClientHandle = pHandle;
                 }
             }
@@ -54,6 +55,7 @@ namespace MyLibrary
         ~ShareMemoryEdustat()
         {
             UnmapViewOfFile(m_pMapAddr);
+            CloseHandler(m_pHandle);
         }
 
         public void SetNormalData(double voltage, double current, double aux_voltage, double temperature)
@@ -122,6 +124,8 @@ namespace MyLibrary
         {
             unsafe
             {
+                if (pShareMemoryEdustat == null) return;
+
                 if (pShareMemoryEdustat->pClientHandle != IntPtr.Zero)
                 {
                     PostMessage(pShareMemoryEdustat->pClientHandle, nMessage, 0, 0);
@@ -176,7 +180,7 @@ namespace MyLibrary
             UInt32 dwNumberOfBytesToMap
             );
 
-        [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
+        [DllImport("kernel32.dll", EntryPoint = "CloseHandle", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern bool CloseHandler(IntPtr hObject);
 
         [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]

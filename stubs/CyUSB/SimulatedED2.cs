@@ -233,7 +233,8 @@ namespace CyUSB
 
         /// <summary>
         /// With the cell on (or the external output chosen) the control value reaches the bench
-        /// through the ED2's output error: a current in galvanostat mode (type 1), else a voltage.
+        /// through the ED2's output error: a current in galvanostat mode (type 1, and 3 when the
+        /// current reading is calibrated), else a voltage.
         /// The ED2 counts the current that flows into it as positive, so the bench's current has
         /// the other sign.
         /// </summary>
@@ -241,7 +242,7 @@ namespace CyUSB
         {
             bool on = state.Get("calib.cell", 0) != 0 || state.Get("calib.extout", 0) != 0;
             double value = on ? SimulatedBench.Through("ed2.out", state.Get("calib.value", 0)) : 0;
-            bool current = state.Get("calib.type", 0) == 1;
+            bool current = state.Get("calib.type", 0) == 1 || state.Get("calib.type", 0) == 3;
             SimulatedBench.Set(current ? "current" : "voltage", current ? -value : value);
             SimulatedBench.Set(current ? "voltage" : "current", 0);
         }
@@ -275,15 +276,17 @@ namespace CyUSB
         }
 
         /// <summary>
-        /// Voltage, current, aux voltage and temperature as the ED2 reads them from the bench.
+        /// Voltage, current, aux voltage and temperature as the ED2 reads them from the bench. On the
+        /// calibration bench, in calibration mode, the external output is wired to the aux input.
         /// </summary>
         private byte[] Readings()
         {
+            bool extout = State.Get("calib.enable", 0) != 0 && State.Get("calib.extout", 0) != 0;
             double[] values =
             {
                 SimulatedBench.Through("ed2.in", SimulatedBench.Get("voltage", 0)),
                 SimulatedBench.Through("ed2.in", -SimulatedBench.Get("current", 0)),
-                SimulatedBench.Through("ed2.aux", SimulatedBench.Get("aux", 0)),
+                SimulatedBench.Through("ed2.aux", extout ? SimulatedBench.Get("voltage", 0) : SimulatedBench.Get("aux", 0)),
                 SimulatedBench.Through("ed2.temp", SimulatedBench.Get("temperature", 25)),
             };
             byte[] r = new byte[32];

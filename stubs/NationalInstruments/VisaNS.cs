@@ -70,9 +70,19 @@ namespace NationalInstruments.VisaNS
         }
     }
 
-    public class Session
+    public class Session : IDisposable
     {
         public int Timeout { get; set; }
+
+        /// <summary>
+        /// True once the session is closed: the instrument then takes nothing more from it.
+        /// </summary>
+        protected bool Disposed { get; private set; }
+
+        public void Dispose()
+        {
+            Disposed = true;
+        }
     }
 
     /// <summary>
@@ -90,6 +100,8 @@ namespace NationalInstruments.VisaNS
 
         public void Write(string command)
         {
+            if (Disposed)
+                throw new ObjectDisposedException("MessageBasedSession");
             string c = command.Trim().TrimEnd(';').ToUpperInvariant();
             if (c != ":CONF:VOLT:DC" && c != ":CONF:CURR:DC" && !c.StartsWith("*"))
                 throw new VisaException("Undefined header: " + command);
@@ -97,6 +109,8 @@ namespace NationalInstruments.VisaNS
 
         public string Query(string command)
         {
+            if (Disposed)
+                throw new ObjectDisposedException("MessageBasedSession");
             string c = command.Trim().TrimEnd(';').ToUpperInvariant();
             if (c == "*IDN?")
                 return m_strIdentity + "\n";

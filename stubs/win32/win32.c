@@ -3,7 +3,7 @@
  * Linux. Mapped with <dllmap> in the .config of each assembly that imports these functions.
  * Only the functions that the project calls:
  *   INI files:      GetPrivateProfileString, GetPrivateProfileInt, WritePrivateProfileString
- *   shared memory:  CreateFileMapping, OpenFileMapping, MapViewOfFile, UnmapViewOfFile
+ *   shared memory:  CreateFileMapping, OpenFileMapping, MapViewOfFile, UnmapViewOfFile, CloseHandle
  *   libraries:      LoadLibrary, GetProcAddress, FreeLibrary
  *   others:         Beep, PostMessage (an X ClientMessage that Mono's WinForms hands to WndProc)
  * Strings arrive as UTF-8; Windows paths (backslashes, any letter case)
@@ -211,6 +211,7 @@ static struct
     int fd;
     void *lib;
     char name[256];
+    int refs;
 } handles[MAX_HANDLES];
 
 static struct
@@ -218,15 +219,19 @@ static struct
     void *addr;
     size_t size;
     intptr_t handle;
+    int refs;
 } views[MAX_HANDLES];
 
-/* A mapping that this process opened already: the callers never close their handles, so the
- * same object is handed out again instead of a new descriptor each time. */
+/* A mapping that this process opened already is handed out again, counted, instead of a new
+ * descriptor each time; CloseHandle closes it with the last of its users. */
 static intptr_t open_handle(const void *name)
 {
     for (int i = 0; name && i < MAX_HANDLES; i++)
         if (handles[i].fd > 0 && strcmp(handles[i].name, (const char *)name) == 0)
+        {
+            handles[i].refs++;
             return i + 1;
+        }
     return 0;
 }
 
@@ -237,6 +242,7 @@ static intptr_t new_handle(int fd, void *lib)
         {
             handles[i].fd = fd;
             handles[i].lib = lib;
+            handles[i].refs = 1;
             return i + 1;
         }
     return 0;
@@ -312,7 +318,10 @@ void *MapViewOfFile(void *mapping, unsigned access, unsigned offset_high, unsign
         bytes = st.st_size - offset;
     for (int i = 0; offset == 0 && i < MAX_HANDLES; i++)
         if (views[i].addr != NULL && views[i].handle == h && views[i].size == bytes)
+        {
+            views[i].refs++;
             return views[i].addr;
+        }
     /* Below 2 GiB: callers keep the address in an int. */
     addr = mmap(NULL, bytes, PROT_READ | PROT_WRITE, MAP_SHARED | MAP_32BIT, handles[h - 1].fd, offset);
     if (addr == MAP_FAILED)
@@ -323,6 +332,7 @@ void *MapViewOfFile(void *mapping, unsigned access, unsigned offset_high, unsign
             views[i].addr = addr;
             views[i].size = bytes;
             views[i].handle = h;
+            views[i].refs = 1;
             break;
         }
     return addr;
@@ -333,11 +343,35 @@ int UnmapViewOfFile(void *addr)
     for (int i = 0; addr && i < MAX_HANDLES; i++)
         if (views[i].addr == addr)
         {
-            munmap(addr, views[i].size);
-            views[i].addr = NULL;
+            if (--views[i].refs == 0)
+            {
+                munmap(addr, views[i].size);
+                views[i].addr = NULL;
+            }
             return 1;
         }
     return 0;
+}
+
+/* Closing the last handle of a mapping lets the object go, as on Windows, once no other
+ * process holds it. */
+int CloseHandle(void *handle)
+{
+    intptr_t h = (intptr_t)handle;
+    if (h < 1 || h > MAX_HANDLES || handles[h - 1].fd <= 0)
+        return 0;
+    if (--handles[h - 1].refs == 0)
+    {
+        close(handles[h - 1].fd);
+        handles[h - 1].fd = 0;
+        handles[h - 1].name[0] = 0;
+        /* Its views stay mapped until unmapped, but a later handle of this number is another
+         * object. */
+        for (int i = 0; i < MAX_HANDLES; i++)
+            if (views[i].handle == h)
+                views[i].handle = 0;
+    }
+    return 1;
 }
 
 /* ---- Libraries ---- */
