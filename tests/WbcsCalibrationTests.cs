@@ -22,7 +22,7 @@ namespace Tests
         private sealed class Bench : IDisposable
         {
             private const string SharedMemory = "/dev/shm/win32-Wbcs Shared Memory";
-            public readonly TestDevices Devices = new TestDevices(TestDevices.WC, Supply, Meter);
+            public readonly TestDevices Devices = new TestDevices(TestDevices.WC, Meter);
             public readonly CalibrationWindow Window;
             private readonly USBDeviceList m_List = new USBDeviceList(CyConst.DEVICES_CYUSB);
 
@@ -180,9 +180,9 @@ namespace Tests
         }
 
         [Fact]
-        public void AServerThatNeverAnswersLeavesTheWindowOpen()
+        public void AServerThatNeverAnswersLeavesTheWindowOpenAndTheMenuFindsTheMeterLater()
         {
-            using (TestDevices devices = new TestDevices(TestDevices.WC, Meter))
+            using (TestDevices devices = new TestDevices(TestDevices.WC, Supply))
             {
                 USBDeviceList list = new USBDeviceList(CyConst.DEVICES_CYUSB);
                 using (CalibrationWindow window = new CalibrationWindow("[WC]\nWPciServerPath=/bin/true\nLoadPreviousFile=0\n",
@@ -191,6 +191,10 @@ namespace Tests
                     Dialogs.AnswerMessage(DialogResult.Yes);
                     window.Form.Show();
                     Assert.False(window.Get<bool>("m_bWSConnected"));
+                    Assert.False(window.Get<bool>("m_bDVMConnected"));
+
+                    devices.List(TestDevices.WC, Supply, Meter);
+                    window.Handle("agilent34410AToolStripMenuItem_Click");
                     Assert.True(window.Get<bool>("m_bDVMConnected"));
                 }
             }
