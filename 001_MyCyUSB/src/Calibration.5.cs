@@ -184,8 +184,9 @@ namespace MyCyUSB
                                         {
                                             calibCtrl.SelectMode(WCalibCtrl.CalibMode.Current);
                                         }
-                                        // Mode byte 3 follows byte 2 of the voltage measurement.
-                                        m_Edustat.Calib_InitCtrl((byte)3, m_EustatCalibItem.RangeIndex, m_EustatCalibItem.FilterIndex, true);
+                                        // As the manual calibration does, the current is measured in the
+                                        // galvanostat mode.
+                                        m_Edustat.Calib_InitCtrl((byte)EdustatCalibItemData.CalibItemMode.GAL, m_EustatCalibItem.RangeIndex, m_EustatCalibItem.FilterIndex, true);
                                         m_Edustat.Calib_SetCtrlVal(0);
                                         m_Edustat.Calib_EnableCell(true, true);
 

@@ -233,8 +233,7 @@ namespace CyUSB
 
         /// <summary>
         /// With the cell on (or the external output chosen) the control value reaches the bench
-        /// through the ED2's output error: a current in galvanostat mode (type 1, and 3 when the
-        /// current reading is calibrated), else a voltage.
+        /// through the ED2's output error: a current in galvanostat mode (type 1), else a voltage.
         /// The ED2 counts the current that flows into it as positive, so the bench's current has
         /// the other sign.
         /// </summary>
@@ -242,7 +241,7 @@ namespace CyUSB
         {
             bool on = state.Get("calib.cell", 0) != 0 || state.Get("calib.extout", 0) != 0;
             double value = on ? SimulatedBench.Through("ed2.out", state.Get("calib.value", 0)) : 0;
-            bool current = state.Get("calib.type", 0) == 1 || state.Get("calib.type", 0) == 3;
+            bool current = state.Get("calib.type", 0) == 1;
             SimulatedBench.Set(current ? "current" : "voltage", current ? -value : value);
             SimulatedBench.Set(current ? "voltage" : "current", 0);
         }
