@@ -385,10 +385,10 @@ namespace MyCyUSB
 
                 if (i < nIRngcnt)
                 {
-                    cIItem[i].InputMaxValue = 1; //1A
-                    cIItem[i].InputMinValue = -1;
-                    cIItem[i].OutputMaxValue = 1;
-                    cIItem[i].OutputMinValue = -1;
+                    cIItem[i].InputMaxValue = 0.001; //1mA
+                    cIItem[i].InputMinValue = -0.001;
+                    cIItem[i].OutputMaxValue = 0.001;
+                    cIItem[i].OutputMinValue = -0.001;
                     cIItem[i].ExtRatio = 0;
                     i++;
                 }
