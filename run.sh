@@ -22,7 +22,7 @@ data=/usr/share
 dc="$data/OBRITRA LAB/DEVICE CENTRE"
 mkdir -p "$dc/INI" "$dc/Firmwares/ED/Backup" "$dc/Drivers" "$dc/Update" "$dc/Calibration/Report" \
          "$data/Zive Lab/Device Centre/SI/Sequence Data"
-cp -n "$here/001_MyCyUSB/Report/Report-Basic.xlsx" "$dc/Calibration/Report/" 2>/dev/null || true
+cp -n "$here/MyCyUSB/Report/Report-Basic.xlsx" "$dc/Calibration/Report/" 2>/dev/null || true
 # The driver installer and the driver store stand-ins, where the program looks for them.
 for arch in x86 amd64 ia64; do
     mkdir -p "$dc/Drivers/installer/EngMui/$arch" "$dc/Drivers/installer/$arch"

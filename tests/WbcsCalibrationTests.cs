@@ -128,7 +128,7 @@ namespace Tests
                 // that fails leaves the blocks copied from it their own colours
                 data.ChannelData[0].m_IItemData[0].InspectInfo.TargetSpec = 0;
                 string report = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
-                File.Copy(Path.Combine(TestPaths.Root, "001_MyCyUSB", "Report", "Report-Basic.xlsx"), CalibrationWindow.Folder + "/Report/Report-Basic.xlsx", true);
+                File.Copy(Path.Combine(TestPaths.Root, "MyCyUSB", "Report", "Report-Basic.xlsx"), CalibrationWindow.Folder + "/Report/Report-Basic.xlsx", true);
                 Dialogs.AnswerFile(report);
                 bench.Window.Handle("reportToolStripMenuItem_Click");
                 using (ClosedXML.Excel.XLWorkbook book = new ClosedXML.Excel.XLWorkbook(new MemoryStream(File.ReadAllBytes(report))))
