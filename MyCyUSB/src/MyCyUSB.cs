@@ -137,7 +137,7 @@ namespace MyCyUSB
             {
                 switch (dev.VendorID)
                 {
-                    case 0x4b4:
+                    case Constants.VenderID_CYUSB:
                         switch (dev.ProductID)
                         {
                             case 0x8613:
@@ -153,7 +153,7 @@ namespace MyCyUSB
                     case 0x2393:
                         switch (dev.ProductID)
                         {
-                            case 0x20:
+                            case Constants.ProductID_ZSharp:
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsIM"].Nodes.Add(dev.SerialNumber + " - " + dev.Product);
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsIM"].Nodes[zsharpcnt].ImageIndex = 3;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsIM"].Nodes[zsharpcnt].SelectedImageIndex = 3;
@@ -161,12 +161,12 @@ namespace MyCyUSB
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsIM"].Nodes[zsharpcnt].ContextMenuStrip = contextMenuStripZSharp;
                                 zsharpcnt++;
                                 break;
-                            case 0x10:
-                            case 0x50:
-                            case 0x60:
-                            case 0x70:
-                            case 0x110:
-                            case 0x130:
+                            case Constants.ProductID_SP2:
+                            case Constants.ProductID_SP5:
+                            case Constants.ProductID_MP2:
+                            case Constants.ProductID_MP5:
+                            case Constants.ProductID_BP2:
+                            case Constants.ProductID_PP1:
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes.Add(dev.SerialNumber + " - " + dev.Product);
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes[sp2cnt].ImageIndex = 3;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes[sp2cnt].SelectedImageIndex = 3;
@@ -174,7 +174,7 @@ namespace MyCyUSB
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes[sp2cnt].ContextMenuStrip = contextMenuStripCyUsb;
                                 sp2cnt++;
                                 break;
-                            case 0x40:
+                            case Constants.ProductID_ED2:
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes.Add(dev.Product + " - " + dev.SerialNumber);
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes[sp2cnt].ImageIndex = 3;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsPot"].Nodes[sp2cnt].SelectedImageIndex = 3;
@@ -183,14 +183,14 @@ namespace MyCyUSB
                                 sp2cnt++;
                                 m_Edustat = new Edustat(dev as CyUSBDevice);
                                 break;
-                            case 0x100:
+                            case Constants.ProductID_FOX:
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsFCM"].Nodes.Add(dev.SerialNumber + " - " + dev.Product);
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsFCM"].Nodes[foxcnt].ImageIndex = 3;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsFCM"].Nodes[foxcnt].SelectedImageIndex = 3;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsFCM"].Nodes[foxcnt].Tag = dev.Tree.Tag;
                                 foxcnt++;
                                 break;
-                            case 0x140:
+                            case Constants.ProductID_WC:
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsOthers"].Nodes.Add(dev.FriendlyName);
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsOthers"].Nodes[wccnt].ImageIndex = 6;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsOthers"].Nodes[wccnt].SelectedImageIndex = 6;
@@ -201,10 +201,10 @@ namespace MyCyUSB
                         }
                         break;
 
-                    case 0x547:
+                    case Constants.VenderID_OLD:
                         switch (dev.ProductID)
                         {
-                            case 0x2001:
+                            case Constants.ProductID_OLD:
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsOld"].Nodes.Add(dev.FriendlyName);
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsOld"].Nodes[oldcnt].ImageIndex = 3;
                                 treeViewDevList.Nodes["tvRoot"].Nodes["tvDevsOld"].Nodes[oldcnt].SelectedImageIndex = 3;
@@ -277,7 +277,7 @@ namespace MyCyUSB
                 tssLabelDevice.Text = myDevice.FriendlyName + "(" + myDevice.SerialNumber + ")";
                 switch (myDevice.ProductID)
                 {
-                    case 0x100: // Fox
+                    case Constants.ProductID_FOX: // Fox
                         switch (m_eLoginAuthority)
                         {
                             case LogInAuthority.Guest:
@@ -320,7 +320,7 @@ namespace MyCyUSB
 
                         }
                         break;
-                    case 0x20: // ZSharp
+                    case Constants.ProductID_ZSharp: // ZSharp
                         switch (m_eLoginAuthority)
                         {
                             case LogInAuthority.Guest:
@@ -363,12 +363,12 @@ namespace MyCyUSB
 
                         }
                         break;
-                    case 0x10:
-                    case 0x50:
-                    case 0x60:
-                    case 0x70:
-                    case 0x110:
-                    case 0x130://sp2
+                    case Constants.ProductID_SP2:
+                    case Constants.ProductID_SP5:
+                    case Constants.ProductID_MP2:
+                    case Constants.ProductID_MP5:
+                    case Constants.ProductID_BP2:
+                    case Constants.ProductID_PP1://sp2
                         switch (m_eLoginAuthority)
                         {
                             case LogInAuthority.Guest:
@@ -411,7 +411,7 @@ namespace MyCyUSB
 
                         }
                         break;
-                    case 0x40: //ED2
+                    case Constants.ProductID_ED2: //ED2
                         switch (m_eLoginAuthority)
                         {
                             case LogInAuthority.Guest:
@@ -455,7 +455,7 @@ namespace MyCyUSB
                         }
                         break;
 
-                    case 0x140: //WC
+                    case Constants.ProductID_WC: //WC
                         switch (m_eLoginAuthority)
                         {
                             case LogInAuthority.Guest:
@@ -590,18 +590,18 @@ namespace MyCyUSB
             openFileDialog.Filter = "iic files (*.iic)|*.iic|All files (*.*)|*.*";
             switch (myDevice.ProductID)
             {
-                case 0x20:
+                case Constants.ProductID_ZSharp:
                     openFileDialog.InitialDirectory = m_strFirmwareDir + "\\Z#\\Rev. 1.1";
                     break;
-                case 0x100:
+                case Constants.ProductID_FOX:
                     openFileDialog.InitialDirectory = m_strFirmwareDir + "\\FOX";
                     break;
-                case 0x10:
-                case 0x50:
-                case 0x60:
-                case 0x70:
-                case 0x110:
-                case 0x130:
+                case Constants.ProductID_SP2:
+                case Constants.ProductID_SP5:
+                case Constants.ProductID_MP2:
+                case Constants.ProductID_MP5:
+                case Constants.ProductID_BP2:
+                case Constants.ProductID_PP1:
                     openFileDialog.InitialDirectory = m_strFirmwareDir + "\\POT";
                     break;
             }
@@ -611,7 +611,7 @@ namespace MyCyUSB
                 EnableControl(false);
                 switch (myDevice.ProductID)
                 {
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         fs = File.Open(openFileDialog.FileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
                         byte[] bsearch;
 
@@ -660,7 +660,7 @@ namespace MyCyUSB
                         fs.Close();
 
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         fs = File.Open(openFileDialog.FileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 
                         nOffset = 0;
@@ -697,12 +697,12 @@ namespace MyCyUSB
 
                         fs.Close();
                         break;
-                    case 0x10:
-                    case 0x50:
-                    case 0x60:
-                    case 0x70:
-                    case 0x110:
-                    case 0x130: //sp2
+                    case Constants.ProductID_SP2:
+                    case Constants.ProductID_SP5:
+                    case Constants.ProductID_MP2:
+                    case Constants.ProductID_MP5:
+                    case Constants.ProductID_BP2:
+                    case Constants.ProductID_PP1: //sp2
                         break;
 
                 }
@@ -727,10 +727,10 @@ namespace MyCyUSB
             openFileDialog.Filter = "rbf files (*.rbf)|*.rbf|All files (*.*)|*.*";
             switch (myDevice.ProductID)
             {
-                case 0x20:
+                case Constants.ProductID_ZSharp:
                     openFileDialog.InitialDirectory = m_strFirmwareDir + "\\Z#";
                     break;
-                case 0x100:
+                case Constants.ProductID_FOX:
                     switch (myDevice.BcdDevice)
                     {
                         case 0x00:
@@ -747,7 +747,7 @@ namespace MyCyUSB
                             break;
                     }
                     break;
-                case 0x10:
+                case Constants.ProductID_SP2:
                     openFileDialog.InitialDirectory = m_strFirmwareDir + "\\SP2";
                     break;
             }
@@ -766,14 +766,14 @@ namespace MyCyUSB
 
                 switch (myDevice.ProductID)
                 {
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         zs = new ZSharp();
                         zs.UsbDevice = myDevice;
                         fs =(FileStream)File.Open(openFileDialog.FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                         fs.Seek(0, SeekOrigin.Begin);
                         backgroundWorkerUpdateFPGAFirm.RunWorkerAsync();
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         switch (myDevice.BcdDevice)
                         {
                             case 0x00:
@@ -794,7 +794,7 @@ namespace MyCyUSB
                         }
                         timerFpgaErase.Enabled = true;
                         break;
-                    case 0x10: //sp2
+                    case Constants.ProductID_SP2: //sp2
                         ps = new Potentiostat();
                         ps.UsbDevice = myDevice;
                         timerFpgaErase.Enabled = true;
@@ -809,13 +809,13 @@ namespace MyCyUSB
             bool bErased = false;
             switch (myDevice.ProductID)
             {
-                case 0x20:
+                case Constants.ProductID_ZSharp:
                     bErased = zs.IsErasedFpgaEeprom();
                     break;
-                case 0x100:
+                case Constants.ProductID_FOX:
                     bErased = fx.IsErasedFpgaEeprom();
                     break;
-                case 0x10:
+                case Constants.ProductID_SP2:
                     break;
             }
             if (bErased == true)
@@ -848,13 +848,13 @@ namespace MyCyUSB
                 toolStripProgressBarStatus.Step = nCnt;
                 switch (myDevice.ProductID)
                 {
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         zs.WriteFpgaEeprom(addr, buf, (UInt16)nCnt);
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         fx.WriteFpgaEeprom(addr, buf, (UInt16)nCnt);
                         break;
-                    case 0x10:
+                    case Constants.ProductID_SP2:
                         break;
                 }
                 addr += (UInt32)nCnt;
@@ -866,13 +866,13 @@ namespace MyCyUSB
                 tsslabelStatus.Text = "Update succeeded";
                 switch (myDevice.ProductID)
                 {
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         zs.EnableFpgaConfig(false);
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         fx.EnableFpgaConfig(false);
                         break;
-                    case 0x10:
+                    case Constants.ProductID_SP2:
 
                         break;
                 }
@@ -918,14 +918,14 @@ namespace MyCyUSB
                 flash_secerase = false;
                 switch (myDevice.ProductID)
                 {
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         fx = new Fox();
                         fx.UsbDevice = myDevice;
                         fx.EnableFlashConfig(true);
                         break;
-                    case 0x10:
+                    case Constants.ProductID_SP2:
                         ps = new Potentiostat();
                         ps.UsbDevice = myDevice;
                         break;
@@ -941,9 +941,9 @@ namespace MyCyUSB
                 switch (myDevice.ProductID)
                 {
 
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         fx.SectorEraseFlash(flash_secaddr[flash_seccnt]);
                         break;
                 }
@@ -954,9 +954,9 @@ namespace MyCyUSB
                 bool bErased = false;
                 switch (myDevice.ProductID)
                 {
-                    case 0x20:
+                    case Constants.ProductID_ZSharp:
                         break;
-                    case 0x100:
+                    case Constants.ProductID_FOX:
                         bErased = fx.IsErasedFlash(flash_secaddr[flash_seccnt]);
                         break;
                 }
@@ -1012,9 +1012,9 @@ namespace MyCyUSB
                     }
 					switch (myDevice.ProductID)
 					{
-						case 0x20:
+						case Constants.ProductID_ZSharp:
 							break;
-						case 0x100:
+						case Constants.ProductID_FOX:
 							fx.WriteFlash(addr, buf16, (UInt16)rtn);
 							break;
 					}
@@ -1030,9 +1030,9 @@ namespace MyCyUSB
                     tsslabelStatus.Text = "Programming succeeded";
                     switch (myDevice.ProductID)
                     {
-                        case 0x20:
+                        case Constants.ProductID_ZSharp:
                             break;
-                        case 0x100:
+                        case Constants.ProductID_FOX:
                             fx.EnableFlashConfig(false);
                             break;
                     }
@@ -1189,15 +1189,15 @@ namespace MyCyUSB
             {
                 switch (myDevice.ProductID)
                 {
-                    case 0x140://wbtriodecalibration mode
+                    case Constants.ProductID_WC://wbtriodecalibration mode
                         Calibration calibration = new Calibration(CalibMode.WBCS, myDevice);
                         calibration.ShowDialog();
                         break;
-                    case 0x40://edureference mode
+                    case Constants.ProductID_ED2://edureference mode
                         CyUSBDevice device = null;
                         foreach (USBDevice dev in usbDevices)
                         {
-                            if (dev.ProductID == 0x140)
+                            if (dev.ProductID == Constants.ProductID_WC)
                             {
                                 device = dev as CyUSBDevice;
                             }
@@ -1278,7 +1278,7 @@ namespace MyCyUSB
             {
                 switch(myDevice.ProductID)
                 {
-                    case 0x100: //fox;
+                    case Constants.ProductID_FOX: //fox;
                         fx = new Fox();
                         fx.UsbDevice = myDevice;
                         char[] ch = serialSetFom.SerialNo.ToCharArray();
@@ -1294,7 +1294,7 @@ namespace MyCyUSB
 						Marshal.FreeHGlobal(ptr);
 						fx.WriteUsbEeprom(140, buf, (UInt16)nSize);
 						break;
-                    case 0x20: //Zs
+                    case Constants.ProductID_ZSharp: //Zs
                         zs = new ZSharp();
                         zs.UsbDevice = myDevice;
                         switch(serialSetFom.SerialNo[3])
@@ -1320,7 +1320,7 @@ namespace MyCyUSB
                         Marshal.FreeHGlobal(ptr);
                         zs.WriteUsbEeprom(140, buf, (UInt16)nSize);
                         break;
-                    case 0x10: // sp2
+                    case Constants.ProductID_SP2: // sp2
                         ps = new Potentiostat();
                         ps.UsbDevice = myDevice;
                         switch(serialSetFom.SerialNo[3])
@@ -1547,7 +1547,7 @@ namespace MyCyUSB
             {
                 switch (myDevice.ProductID)
                 {
-                    case 0x100: //fox;
+                    case Constants.ProductID_FOX: //fox;
                         fx = new Fox();
                         fx.UsbDevice = myDevice;
                         char[] ch = configurationForm.SerialNo.ToCharArray();
@@ -1565,7 +1565,7 @@ namespace MyCyUSB
                         fx.WriteUsbEeprom(140, buf, (UInt16)nSize);
                         MessageBox.Show("Turn off the device and restart it.", "OBRITRA DEVICE CENTRE", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         break;
-                    case 0x20: // ZSharp
+                    case Constants.ProductID_ZSharp: // ZSharp
                         zs = new ZSharp();
                         zs.UsbDevice = myDevice;
                         switch (configurationForm.SerialNo[3])
@@ -1593,12 +1593,12 @@ namespace MyCyUSB
                         zs.WriteUsbEeprom(140, buf, (UInt16)nSize);
                         MessageBox.Show("Turn off the device and restart it.", "OBRITRA DEVICE CENTRE", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         break;
-                    case 0x10:
-                    case 0x50:
-                    case 0x60:
-                    case 0x70:
-                    case 0x110:
-                    case 0x130: // sp2
+                    case Constants.ProductID_SP2:
+                    case Constants.ProductID_SP5:
+                    case Constants.ProductID_MP2:
+                    case Constants.ProductID_MP5:
+                    case Constants.ProductID_BP2:
+                    case Constants.ProductID_PP1: // sp2
                         ps = new Potentiostat();
                         ps.UsbDevice = myDevice;
                         switch (configurationForm.SerialNo[3])
@@ -1630,7 +1630,7 @@ namespace MyCyUSB
                         ps.WriteUsbEeprom(156, buf, (UInt16)nSize);
                         MessageBox.Show("Turn off the device and restart it.", "OBRITRA DEVICE CENTRE", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         break;
-                    case 0x40: // ED2
+                    case Constants.ProductID_ED2: // ED2
                         MyUsbDescriptor usbdescr = new MyUsbDescriptor();
                         usbdescr.Init();
                         MyEDUsbDscr usbdscr = usbdescr.EDUsbDescriptor;
@@ -1874,7 +1874,7 @@ namespace MyCyUSB
             if (dev == null) return;
             switch (dev.ProductID)
             {
-                case 0x20: // Z#
+                case Constants.ProductID_ZSharp: // Z#
                     RunZ100Navigator();
                     break;
             }
