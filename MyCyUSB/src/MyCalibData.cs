@@ -44,7 +44,7 @@ namespace MyCyUSB
         }
     }
 
-    public class CalibItemData1
+    public class CalibItemData
     {
         int m_nChannelNumber;
         WCalibDevMode m_wcControlMode;
@@ -102,7 +102,7 @@ namespace MyCyUSB
         /// Channel, mode, index and point counts are fixed here. Init must run before cCalibRes,
         /// cCalibInfo or cInspectInfo are used, since they start out null.
         /// </summary>
-        public CalibItemData1(int nChannelNumber, WCalibDevMode wcControlMode, int nItemIndex, int nCalibPoint, int nInspectPoint
+        public CalibItemData(int nChannelNumber, WCalibDevMode wcControlMode, int nItemIndex, int nCalibPoint, int nInspectPoint
              )
         {
             m_nChannelNumber = nChannelNumber;
@@ -268,9 +268,9 @@ namespace MyCyUSB
         public double[] dCalibPointRatio;
         public double[] dInspPointRatio;
 
-        public CalibItemData1[] cVItem;
-        public CalibItemData1[] cIItem;
-        public CalibItemData1[] cAItem;
+        public CalibItemData[] cVItem;
+        public CalibItemData[] cIItem;
+        public CalibItemData[] cAItem;
 
         #endregion
 
@@ -293,30 +293,30 @@ namespace MyCyUSB
 
             // The arrays are sized from the count fields, so those fields must be set before Init
             // runs. A count of zero gives an empty array, and a negative count throws.
-            cVItem = new CalibItemData1[nVRngCnt];
-            cIItem = new CalibItemData1[nIRngcnt];
-            cAItem = new CalibItemData1[nAuxCnt];
+            cVItem = new CalibItemData[nVRngCnt];
+            cIItem = new CalibItemData[nIRngcnt];
+            cAItem = new CalibItemData[nAuxCnt];
 
             for (int i = 0; i < nVRngCnt; i++)
             {
                 // Voltage items take index i + 5 and auxiliary items take 6 and 7. With one
                 // voltage range, the item indexes 0..nIRngcnt-1, 5, 6 and 7 stay distinct.
-                cVItem[i] = new CalibItemData1(m_nChannelNumber, WCalibDevMode.Voltage, i + 5, nCtrlPoint, nInspectPoint);
+                cVItem[i] = new CalibItemData(m_nChannelNumber, WCalibDevMode.Voltage, i + 5, nCtrlPoint, nInspectPoint);
                 cVItem[i].Init();
             }
 
             for (int i = 0; i < nIRngcnt; i++)
             {
-                cIItem[i] = new CalibItemData1(m_nChannelNumber, WCalibDevMode.Current, i, nCtrlPoint, nInspectPoint);
+                cIItem[i] = new CalibItemData(m_nChannelNumber, WCalibDevMode.Current, i, nCtrlPoint, nInspectPoint);
                 cIItem[i].Init();
             }
 
             // The two auxiliary items are created whatever nAuxCnt is, so nAuxCnt must be at least
             // 2 or these assignments throw.
-            cAItem[0] = new CalibItemData1(m_nChannelNumber, WCalibDevMode.AuxVoltage, 6, nCtrlPoint, nInspectPoint);
+            cAItem[0] = new CalibItemData(m_nChannelNumber, WCalibDevMode.AuxVoltage, 6, nCtrlPoint, nInspectPoint);
             cAItem[0].Init();
 
-            cAItem[1] = new CalibItemData1(m_nChannelNumber, WCalibDevMode.AuxTemp, 7, nCtrlPoint, nInspectPoint);
+            cAItem[1] = new CalibItemData(m_nChannelNumber, WCalibDevMode.AuxTemp, 7, nCtrlPoint, nInspectPoint);
             cAItem[1].Init();
 
             //Voltage Default 값 설정
@@ -339,7 +339,7 @@ namespace MyCyUSB
             {
                 // Each block fills the next current range only while i is below nIRngcnt. With the
                 // default count of 3, only the 100uA, 10mA and 1A blocks run. Ranges past the
-                // fifth keep the zero limits set by CalibItemData1.Init.
+                // fifth keep the zero limits set by CalibItemData.Init.
                 int i = 0;
                 if (i < nIRngcnt)
                 {

@@ -126,7 +126,7 @@ namespace MyCyUSB
                 CalibChData ChData = cCalibData.cChData[ch];
                 for (int n = 0; n < cCalibData.cHeader.nVRngCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cVItem[n];
+                    CalibItemData CItem1 = ChData.cVItem[n];
                     CItem1.InputMaxValue = br.ReadDouble();
                     CItem1.InputMinValue = br.ReadDouble();
                     CItem1.OutputMaxValue = br.ReadDouble();
@@ -164,7 +164,7 @@ namespace MyCyUSB
                 }
                 for (int n = 0; n < cCalibData.cHeader.nIRngCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cIItem[n];
+                    CalibItemData CItem1 = ChData.cIItem[n];
                     CItem1.InputMaxValue = br.ReadDouble();
                     CItem1.InputMinValue = br.ReadDouble();
                     CItem1.OutputMaxValue = br.ReadDouble();
@@ -199,7 +199,7 @@ namespace MyCyUSB
                 }
                 for (int n = 0; n < cCalibData.cHeader.nAuxCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cAItem[n];
+                    CalibItemData CItem1 = ChData.cAItem[n];
                     CItem1.InputMaxValue = br.ReadDouble();
                     CItem1.InputMinValue = br.ReadDouble();
                     CItem1.OutputMaxValue = br.ReadDouble();
@@ -572,7 +572,7 @@ namespace MyCyUSB
                 // voltage, so more than 5 current ranges would overlap it.
                 for (int n = 0; n < cCalibData.cHeader.nIRngCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cIItem[n];
+                    CalibItemData CItem1 = ChData.cIItem[n];
                     CItem1.InputMaxValue = dataCFG.cInfo[ch].cIVFrame[n].dInMax;
                     CItem1.InputMinValue = dataCFG.cInfo[ch].cIVFrame[n].dInMin;
                     CItem1.OutputMaxValue = dataCFG.cInfo[ch].cIVFrame[n].dOutMax;
@@ -600,7 +600,7 @@ namespace MyCyUSB
                 }
 
                 // The single voltage range always comes from IV frame 5.
-                CalibItemData1 CItem = ChData.cVItem[0];
+                CalibItemData CItem = ChData.cVItem[0];
                 CItem.InputMaxValue = dataCFG.cInfo[ch].cIVFrame[5].dInMax;
                 CItem.InputMinValue = dataCFG.cInfo[ch].cIVFrame[5].dInMin;
                 CItem.OutputMaxValue = dataCFG.cInfo[ch].cIVFrame[5].dOutMax;
@@ -625,7 +625,7 @@ namespace MyCyUSB
                 // negated offset and gain scaling as the voltage input.
                 for (int n = 0; n < cCalibData.cHeader.nAuxCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cAItem[n];
+                    CalibItemData CItem1 = ChData.cAItem[n];
                     if (n == 0)
                     {
                         CItem1.InputMaxValue = dataCFG.cInfo[ch].cVTFrame[n].dInMax;
@@ -667,7 +667,7 @@ namespace MyCyUSB
                 // afterwards, so no current range may use that index.
                 for (int n = 0; n < cCalibData.cHeader.nIRngCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cIItem[n];
+                    CalibItemData CItem1 = ChData.cIItem[n];
                     // Widens each bound by ExtRatio. For example, a max of 10 with a ratio of 0.1
                     // is exported as 11.
                     dataCFG.cInfo[ch].cIVFrame[n].dInMax = CItem1.InputMaxValue + (CItem1.InputMaxValue * CItem1.ExtRatio);
@@ -700,7 +700,7 @@ namespace MyCyUSB
                 }
 
                 // The voltage range always goes to frame 5, written after the current ranges.
-                CalibItemData1 CItem = ChData.cVItem[0];
+                CalibItemData CItem = ChData.cVItem[0];
                 dataCFG.cInfo[ch].cIVFrame[5].dInMax = CItem.InputMaxValue + (CItem.InputMaxValue * CItem.ExtRatio);
                 dataCFG.cInfo[ch].cIVFrame[5].dInMin = CItem.InputMinValue + (CItem.InputMinValue * CItem.ExtRatio);
                 dataCFG.cInfo[ch].cIVFrame[5].dOutMax = CItem.OutputMaxValue + (CItem.OutputMaxValue * CItem.ExtRatio);
@@ -719,7 +719,7 @@ namespace MyCyUSB
                 dataCFG.cInfo[ch].cIVFrame[5].dOutGain = -1.0 * COD / full2 * CItem.cCalibRes.dOutGain;
                 for (int n = 0; n < cCalibData.cHeader.nAuxCount; n++)
                 {
-                    CalibItemData1 CItem1 = ChData.cAItem[n];
+                    CalibItemData CItem1 = ChData.cAItem[n];
                     if (n == 0)
                     {
 

@@ -55,7 +55,7 @@ namespace MyLibrary
         ~ShareMemoryEdustat()
         {
             UnmapViewOfFile(m_pMapAddr);
-            CloseHandler(m_pHandle);
+            CloseHandle(m_pHandle);
         }
 
         public void SetNormalData(double voltage, double current, double aux_voltage, double temperature)
@@ -180,8 +180,8 @@ namespace MyLibrary
             UInt32 dwNumberOfBytesToMap
             );
 
-        [DllImport("kernel32.dll", EntryPoint = "CloseHandle", SetLastError = true, CharSet = CharSet.Auto)]
-        private static extern bool CloseHandler(IntPtr hObject);
+        [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
+        private static extern bool CloseHandle(IntPtr hObject);
 
         [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern bool UnmapViewOfFile(IntPtr pMapBaseAddress);
