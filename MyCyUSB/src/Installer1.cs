@@ -36,71 +36,69 @@ namespace MyCyUSB
             {
                 
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\OBRITRA LAB\\DEVICE CENTRE\\Drivers";
-                string driver1;
-                MyLibrary.MyLib aa = new MyLibrary.MyLib();
-                MyLibrary.WinArchitecture windowsarchitecture = aa.GetWindowsArchitecture();
+                string dpinstPath;
+                MyLibrary.MyLib myLib = new MyLibrary.MyLib();
+                MyLibrary.WinArchitecture windowsarchitecture = myLib.GetWindowsArchitecture();
                 switch (windowsarchitecture)
                 {
                     case MyLibrary.WinArchitecture.Win32:
-                        driver1 = folder + "\\installer\\EngMui\\x86\\dpinst.exe";
+                        dpinstPath = folder + "\\installer\\EngMui\\x86\\dpinst.exe";
                         break;
                     case MyLibrary.WinArchitecture.IA64:
-                        driver1 = folder + "\\installer\\EngMui\\ia64\\dpinst.exe";
+                        dpinstPath = folder + "\\installer\\EngMui\\ia64\\dpinst.exe";
                         break;
                     case MyLibrary.WinArchitecture.Win64:
-                        driver1 = folder + "\\installer\\EngMui\\amd64\\dpinst.exe";
+                        dpinstPath = folder + "\\installer\\EngMui\\amd64\\dpinst.exe";
                         break;
                     // Any architecture not matched above falls back to the x86 driver installer.
                     default:
-                        driver1 = folder + "\\installer\\EngMui\\x86\\dpinst.exe";
+                        dpinstPath = folder + "\\installer\\EngMui\\x86\\dpinst.exe";
                         break;
                 }
-                string folder1 = folder + "\\ziveusb\\driver";
-                // Builds /SW /F /LM /PATH "<folder1>", quoting the path so spaces in the
+                string driverFolder = folder + "\\ziveusb\\driver";
+                // Builds /SW /F /LM /PATH "<driverFolder>", quoting the path so spaces in the
                 // ProgramData folder stay one argument to dpinst.exe.
-                string str = string.Format(@"/SW /F /LM /PATH " + '"' + "{0}" + '"' + "", folder1);
-               string str1 = str;
-
+                string arguments = string.Format(@"/SW /F /LM /PATH " + '"' + "{0}" + '"' + "", driverFolder);
                // Starts the driver installer without waiting for it to exit, so the install
                // finishes regardless of the driver result.
-               Process.Start(driver1, str1);
+               Process.Start(dpinstPath, arguments);
 
             }
             //run app at start up
             if (appstartup == "1")
             {
-                string folder12 = @"SOFTWARE\Obritra Lab\Device Centre";
-                Microsoft.Win32.RegistryKey rk12 = Microsoft.Win32.Registry.LocalMachine;
+                string keyPath = @"SOFTWARE\Obritra Lab\Device Centre";
+                Microsoft.Win32.RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
                 // OpenSubKey returns null when the key is absent, and GetValue on the next line
                 // would then throw and fail the install step.
-                Microsoft.Win32.RegistryKey value121 = rk12.OpenSubKey(folder12);
+                Microsoft.Win32.RegistryKey key = localMachine.OpenSubKey(keyPath);
                 // The executable path is the install directory from the "instdir" parameter with
                 // the registry AppName appended directly, so instdir must end with a path
                 // separator.
-                string registryvalue121 = Context.Parameters["instdir"] + value121.GetValue("AppName");
-                value121.Close();
+                string appPath = Context.Parameters["instdir"] + key.GetValue("AppName");
+                key.Close();
                 MyLibrary.MicrosoftFunc ms = new MyLibrary.MicrosoftFunc();
-                ms.SetStartup("Device Centre", registryvalue121, true);
+                ms.SetStartup("Device Centre", appPath, true);
             }
 
 
             if (executeapp == "1")
             {
-                string folder121 = @"SOFTWARE\Obritra Lab\Device Centre";
-                Microsoft.Win32.RegistryKey rk121 = Microsoft.Win32.Registry.LocalMachine;
-                Microsoft.Win32.RegistryKey value1212 = rk121.OpenSubKey(folder121);
-                string registryvalue1212 = Context.Parameters["instdir"] + value1212.GetValue("AppName");
-                value1212.Close();
+                string keyPath = @"SOFTWARE\Obritra Lab\Device Centre";
+                Microsoft.Win32.RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
+                Microsoft.Win32.RegistryKey key = localMachine.OpenSubKey(keyPath);
+                string appPath = Context.Parameters["instdir"] + key.GetValue("AppName");
+                key.Close();
 
                 try
                 {
                     // A Win32Exception here only raises a warning box; other exception types are
                     // not caught.
-                    Process.Start(registryvalue1212);
+                    Process.Start(appPath);
                 }
                 catch (Win32Exception ex) 
                 {
-                    string message = "Cannot open the \"" + registryvalue1212 + "\"";
+                    string message = "Cannot open the \"" + appPath + "\"";
                     MessageBox.Show(message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
                  
@@ -111,15 +109,15 @@ namespace MyCyUSB
 
         private void Installer1_AfterUninstall(object sender, InstallEventArgs e)
         {
-            string folder12 = @"SOFTWARE\Obritra Lab\Device Centre";
-            Microsoft.Win32.RegistryKey rk12 = Microsoft.Win32.Registry.LocalMachine;
-            Microsoft.Win32.RegistryKey value121 = rk12.OpenSubKey(folder12);
+            string keyPath = @"SOFTWARE\Obritra Lab\Device Centre";
+            Microsoft.Win32.RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
+            Microsoft.Win32.RegistryKey key = localMachine.OpenSubKey(keyPath);
             // The startup entry is removed using the same path rule as at install, so instdir and
             // AppName must match what was used then.
-            string registryvalue121 = Context.Parameters["instdir"] + value121.GetValue("AppName");
-            value121.Close();
+            string appPath = Context.Parameters["instdir"] + key.GetValue("AppName");
+            key.Close();
             MyLibrary.MicrosoftFunc ms  = new MyLibrary.MicrosoftFunc();
-            ms.SetStartup("Device Centre", registryvalue121, false);
+            ms.SetStartup("Device Centre", appPath, false);
         }
 
         protected override void Dispose(bool disposing)
