@@ -130,11 +130,11 @@ namespace MyCyUSB
             // back-up eeprom data
             str = "EEPROM Test - Backup..";
             treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
-            i = 8192;
+            i = Edustat.EEP_SIZE;
             j = k = 0;
             // The backup must be read before the erase. It is the only data the restore step
             // writes back.
-            m_EepromBackup = new byte[8192];
+            m_EepromBackup = new byte[Edustat.EEP_SIZE];
             while (i > 0)
             {
                 // Reads go in chunks of at most 512 bytes, so the 8192-byte memory takes 16 reads.
@@ -158,13 +158,13 @@ namespace MyCyUSB
             int erasedAddress = 0;
             // The loop runs up to and including 8192 so the last pass shows "100.0%". The guard
             // below skips erasing at that address, which leaves 256 erase calls of 32 bytes each.
-            while (erasedAddress <= 8192)
+            while (erasedAddress <= Edustat.EEP_SIZE)
             {
                 // The progress is a fraction shown with 0.0%; for example, 4096 / 8192.0 = 0.5
                 // shows as "50.0%".
-                str = String.Format("{0} {1:0.0%}", "EEPROM Test - Erase", erasedAddress / 8192.0);
+                str = String.Format("{0} {1:0.0%}", "EEPROM Test - Erase", erasedAddress / (double)Edustat.EEP_SIZE);
                 treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
-                if (erasedAddress < 8192)
+                if (erasedAddress < Edustat.EEP_SIZE)
                 {
                    edDriver.EEPROM_Erase(erasedAddress);
                 }
@@ -180,7 +180,7 @@ namespace MyCyUSB
             str = "EEPROM Test - Verify..";
             treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
             bool bPass = true;
-            i = 8192;
+            i = Edustat.EEP_SIZE;
             j = k = 0;
             while (i > 0)
             {
@@ -215,17 +215,17 @@ namespace MyCyUSB
 
             // write
             erasedAddress = 0;
-            byte[] writeBuffer = new byte[8192];
+            byte[] writeBuffer = new byte[Edustat.EEP_SIZE];
             Random rnd = new Random();
-            for (int i2 = 0; i2 < 8192; i2++)
+            for (int i2 = 0; i2 < Edustat.EEP_SIZE; i2++)
             {
                 writeBuffer[i2] = (byte) rnd.Next(0, 256);
             }
-            while (erasedAddress <= 8192)
+            while (erasedAddress <= Edustat.EEP_SIZE)
             {
-                str = String.Format("{0} {1:0.0%}", "EEPROM Test - Write", erasedAddress / 8192.0);
+                str = String.Format("{0} {1:0.0%}", "EEPROM Test - Write", erasedAddress / (double)Edustat.EEP_SIZE);
                 treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
-                if (erasedAddress < 8192)
+                if (erasedAddress < Edustat.EEP_SIZE)
                 {
                     // Pages are 32 bytes, the same step as the erase loop. The guard keeps
                     // erasedAddress + i2 below 8192.
@@ -247,7 +247,7 @@ namespace MyCyUSB
             str = "EEPROM Test - Verify..";
             treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
             bPass = true;
-            i = 8192;
+            i = Edustat.EEP_SIZE;
             j = k = 0;
             while (i > 0)
             {
@@ -282,11 +282,11 @@ namespace MyCyUSB
             // restore
         Restore:
             erasedAddress = 0;
-            while (erasedAddress <= 8192)
+            while (erasedAddress <= Edustat.EEP_SIZE)
             {
-                str = String.Format("{0} {1:0.0%}", "EEPROM Test - Restore", erasedAddress / 8192.0);
+                str = String.Format("{0} {1:0.0%}", "EEPROM Test - Restore", erasedAddress / (double)Edustat.EEP_SIZE);
                 treeViewInspection.Nodes["InspectionList"].Nodes["EEPRomTest"].Text = str;
-                if (erasedAddress < 8192)
+                if (erasedAddress < Edustat.EEP_SIZE)
                 {
                     byte[] writeBuf = new byte[32];
                     for (int i2 = 0; i2 < 32; i2++)
