@@ -382,7 +382,7 @@ namespace MyCyUSB
                 // read they keep their earlier values, although the rows were just recreated.
                 if (bLoadFile)
                 {
-                    dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                       // Inspect Checked   
+                    dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                       // Inspect Checked   
                     dataGridViewResult.Rows[nRow].Cells[5].Value = false;                        // OK/NG
                 }
 
@@ -404,7 +404,7 @@ namespace MyCyUSB
 
                 if (bLoadFile)
                 {
-                    dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                       // Inspect Checked   
+                    dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                       // Inspect Checked   
                     dataGridViewResult.Rows[nRow].Cells[5].Value = false;                        // OK/NG
                 }
 
@@ -430,7 +430,7 @@ namespace MyCyUSB
 
                     if (bLoadFile)
                     {
-                        dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                       // Inspect Checked   
+                        dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                       // Inspect Checked   
                         dataGridViewResult.Rows[nRow].Cells[5].Value = false;                        // OK/NG
                     }
 
@@ -452,7 +452,7 @@ namespace MyCyUSB
 
                     if (bLoadFile)
                     {
-                        dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                       // Inspect Checked   
+                        dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                       // Inspect Checked   
                         dataGridViewResult.Rows[nRow].Cells[5].Value = false;                        // OK/NG
                     }
 
@@ -470,7 +470,7 @@ namespace MyCyUSB
 
             if (bLoadFile)
             {
-                dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                           // Inspect Checked   
+                dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                           // Inspect Checked   
                 dataGridViewResult.Rows[nRow].Cells[5].Value = false;                            // OK/NG
             }
 
@@ -485,7 +485,7 @@ namespace MyCyUSB
 
             if (bLoadFile)
             {
-                dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                           // Inspect Checked   
+                dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                           // Inspect Checked   
                 dataGridViewResult.Rows[nRow].Cells[5].Value = false;                            // OK/NG
             }
 
@@ -500,7 +500,7 @@ namespace MyCyUSB
 
             if (bLoadFile)
             {
-                dataGridViewResult.Rows[nRow].Cells[4].Value = (int)0;                           // Inspect Checked   
+                dataGridViewResult.Rows[nRow].Cells[4].Value = 0;                           // Inspect Checked   
                 dataGridViewResult.Rows[nRow].Cells[5].Value = false;                            // OK/NG
             }
             dataGridViewResult.Visible = true;

@@ -109,7 +109,7 @@ namespace MyCyUSB
 
                     cycleCount++;
                     // Percent of cycles done; for example, cycle 250 of 500 gives 50.
-                    worker.ReportProgress((int)((double)((cycleCount) / (double)cycleCountMax) * 100), userState);
+                    worker.ReportProgress((int)(cycleCount / (double)cycleCountMax * 100), userState);
                     // With 500 cycles this pause alone adds at least 25 seconds.
                     System.Threading.Thread.Sleep(50); 
                 }
