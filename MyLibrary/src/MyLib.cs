@@ -19,7 +19,7 @@ namespace MyLibrary
         public static extern int LoadLibrary(string libraryName);
 
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", CharSet = CharSet.Ansi)]
-        public static extern IntPtr GetProcAddress(int hwnd, string procedureName);
+        public static extern IntPtr GetProcAddress(int hModule, string procedureName);
 
         [DllImport("kernel32.dll", EntryPoint = "FreeLibrary")]
         public static extern bool FreeLibrary(int hModule);
