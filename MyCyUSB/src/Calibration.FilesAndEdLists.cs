@@ -364,7 +364,7 @@ namespace MyCyUSB
             // row index
             int nRow = 0;
             // Control - V
-            for (int rgCount = 0; rgCount < 2; rgCount++)
+            for (int rgCount = 0; rgCount < Edustat.CTRL_VRNG_COUNT; rgCount++)
             {
                 dataGridViewResult.Rows.Add();
                 if (rgCount == 0)
@@ -390,7 +390,7 @@ namespace MyCyUSB
             }
 
             // Control - I
-            for (int rgCount = 0; rgCount < 7; rgCount++)
+            for (int rgCount = 0; rgCount < Edustat.CTRL_IRNG_COUNT; rgCount++)
             {
                 dataGridViewResult.Rows.Add();
                 if (rgCount == 0)
@@ -412,9 +412,9 @@ namespace MyCyUSB
             }
 
             // Measure - V
-            for (int fltCount = 0; fltCount < 2; fltCount++)
+            for (int fltCount = 0; fltCount < Edustat.CTRL_FLT_COUNT; fltCount++)
             {
-                for (int rgCount = 0; rgCount < 2; rgCount++)
+                for (int rgCount = 0; rgCount < Edustat.CTRL_VRNG_COUNT; rgCount++)
                 {
                     dataGridViewResult.Rows.Add();
                     if (fltCount == 0 && rgCount == 0)
@@ -438,7 +438,7 @@ namespace MyCyUSB
                 }
 
                 // Measure - I
-                for (int rgCount = 0; rgCount < 7; rgCount++)
+                for (int rgCount = 0; rgCount < Edustat.CTRL_IRNG_COUNT; rgCount++)
                 {
                     dataGridViewResult.Rows.Add();
                     if (fltCount == 0 && rgCount == 0)
@@ -537,7 +537,7 @@ namespace MyCyUSB
             treeViewCalibList.Nodes["Node0"].Nodes["NodeMeasure"].Nodes.Add("FilterItem1", "Filter 1MHz", 6, 6);
 
             // 1.1. Control stub
-            for (int ctrl_V_ItemCount = 0; ctrl_V_ItemCount < 2; ctrl_V_ItemCount++)
+            for (int ctrl_V_ItemCount = 0; ctrl_V_ItemCount < Edustat.CTRL_VRNG_COUNT; ctrl_V_ItemCount++)
             {
                 // The key and label number run from 0, so "V Range0" is the first range. The Tag
                 // is looked up again by the same key right after it is added.
@@ -546,7 +546,7 @@ namespace MyCyUSB
                 treeViewCalibList.Nodes["Node0"].Nodes["NodeControl"].Nodes["CVItem" + ctrl_V_ItemCount.ToString()].Tag = m_EdustatCalibData.ControlVItemData[ctrl_V_ItemCount];
             }
 
-            for (int ctrl_I_ItemCount = 0; ctrl_I_ItemCount < 7; ctrl_I_ItemCount++)
+            for (int ctrl_I_ItemCount = 0; ctrl_I_ItemCount < Edustat.CTRL_IRNG_COUNT; ctrl_I_ItemCount++)
             {
                 treeViewCalibList.Nodes["Node0"].Nodes["NodeControl"].Nodes.Add("CIItem" + ctrl_I_ItemCount.ToString(), "I Range" + ctrl_I_ItemCount.ToString() +
                     " - " + m_Edustat.IRangeString[ctrl_I_ItemCount], 8, 9);
@@ -554,10 +554,10 @@ namespace MyCyUSB
             }
 
             // 1.2.1, 1.2.2. nd stub
-            for (int nFilterFor = 0; nFilterFor < 2; nFilterFor++)
+            for (int nFilterFor = 0; nFilterFor < Edustat.CTRL_FLT_COUNT; nFilterFor++)
             {
                 // V
-                for (int nVRangeFor = 0; nVRangeFor < 2; nVRangeFor++)
+                for (int nVRangeFor = 0; nVRangeFor < Edustat.CTRL_VRNG_COUNT; nVRangeFor++)
                 {
                     // The measure Tags come from a two-dimensional array indexed as [range,
                     // filter].
@@ -568,7 +568,7 @@ namespace MyCyUSB
                 }
 
                 // I
-                for (int nIRangeFor = 0; nIRangeFor < 7; nIRangeFor++)
+                for (int nIRangeFor = 0; nIRangeFor < Edustat.CTRL_IRNG_COUNT; nIRangeFor++)
                 {
                     treeViewCalibList.Nodes["Node0"].Nodes["NodeMeasure"].Nodes[nFilterFor].Nodes.Add("MIItem" + (nFilterFor * 2 + nIRangeFor).ToString(), "I Range" +
                        nIRangeFor.ToString() + " - " + m_Edustat.IRangeString[nIRangeFor], 8, 9);
